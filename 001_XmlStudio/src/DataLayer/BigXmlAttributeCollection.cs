@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using XmlStudio.Classes;
+using System.Collections.ObjectModel;
 using XmlStudio.Interfaces;
 
 namespace XmlStudio.DataLayer

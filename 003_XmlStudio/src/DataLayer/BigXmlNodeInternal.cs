@@ -147,7 +147,7 @@ namespace XmlStudio.DataLayer
                         // all of them are copied from the source.
                         if (this.ChildNodes.Count > 0 && this.NodeState == Enums.ExpandState.Expanded)
                         {
-                            foreach (IBigXmlNode node in this.childNodes)
+                            foreach (BigXmlNode node in this.childNodes)
                             {
                                 ((BigXmlNodeInternal)node).Save(writer, reader, updateAddresses, report);
                             }

@@ -16,7 +16,6 @@ using System.Text;
 using Tomers.WPF.Localization;
 using System.Threading;
 using GuiLabs.Undo;
-using XmlStudio.Classes;
 
 namespace XmlStudio.Models
 {
@@ -41,7 +40,7 @@ namespace XmlStudio.Models
         /// </summary>
         private Dictionary<IXPathNavigable, BigXmlNodeInternal> nodes = new Dictionary<IXPathNavigable, BigXmlNodeInternal>();
 
-        private ApplicationMode mode = ApplicationMode.Editing;
+        private ApplicationMode mode = ApplicationMode.Xml;
 
         public XmlDocumentType DocumentType
         {
@@ -714,7 +713,7 @@ namespace XmlStudio.Models
         /// </summary>
         public void RemoveNode(BigXmlNode nodeToRemove, bool removeSubtree)
         {
-            if (!removeSubtree && nodeToRemove.NodeState != ExpandState.Full)
+            if (!removeSubtree && nodeToRemove.NodeState != ExpandState.Expanded)
             {
                 throw new InvalidOperationException("Cannot remove node without its subtree if it is not fully expanded.");
             }
@@ -756,7 +755,7 @@ namespace XmlStudio.Models
                     InsertMode newChildMode = InsertMode.After;
                     if (previousSibling == null)
                     {
-                        newChildMode = InsertMode.Prepend;
+                        newChildMode = InsertMode.First;
                     }
                     BigXmlNodeInternal parentInternal = CheckNode(parent);
                     BigXmlNodeInternal previousSiblingInternal = CheckNode(previousSibling);
@@ -1390,7 +1389,7 @@ namespace XmlStudio.Models
                     }
                     node.SetModified(modified);
                 }
-                else if (node.NodeState == ExpandState.Partial)
+                else if (node.NodeState == ExpandState.PartiallyExpanded)
                 {
                     var expanded = node.ExpandedRange;
                     // Children that are already loaded are dropped from the request.

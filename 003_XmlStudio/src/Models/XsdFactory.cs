@@ -31,8 +31,8 @@ namespace XmlStudio.Models
             // A null parent skips the placement check, so callers that do not know the parent get
             // no validation. An allowed parent falls into the empty block. Any other value reaches
             // the throw, because by then parent is known to have a value.
-            if (!parent.HasValue || parent == XsdElement.group || parent == XsdElement.complexType ||
-                parent == XsdElement.restriction || parent == XsdElement.extension)
+            if (!parent.HasValue || parent == XsdElement.Group || parent == XsdElement.ComplexType ||
+                parent == XsdElement.Restriction || parent == XsdElement.Extension)
             {
             }
             else if (parent != null)
@@ -98,7 +98,7 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementAny(IXsdModel model, string id, string maxOccurs, string minOccurs, string @namespace, ProcessContents? processContents,
             IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.sequence || parent == XsdElement.choice)
+            if (!parent.HasValue || parent == XsdElement.Sequence || parent == XsdElement.Choice)
             {
             }
             else if (parent != null)
@@ -141,8 +141,8 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementAnyAttribute(IXsdModel model, string id, string @namespace, ProcessContents? processContents,
             IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.complexType || parent == XsdElement.extension ||
-                parent == XsdElement.restriction || parent == XsdElement.attributeGroup)
+            if (!parent.HasValue || parent == XsdElement.ComplexType || parent == XsdElement.Extension ||
+                parent == XsdElement.Restriction || parent == XsdElement.AttributeGroup)
             {
             }
             else if (parent != null)
@@ -177,7 +177,7 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementAppInfo(IXsdModel model, string source, XsdElement? parent)
         {
             // appInfo is allowed only under annotation.
-            if (!parent.HasValue || parent == XsdElement.annotation)
+            if (!parent.HasValue || parent == XsdElement.Annotation)
             {
             }
             else if (parent != null)
@@ -213,9 +213,9 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementAttribute(IXsdModel model, string @default, string @fixed, Form? form, string id, string name,
             string @ref, string type, Use? use, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema ||
-                parent == XsdElement.complexType || parent == XsdElement.restriction || parent == XsdElement.extension ||
-                parent == XsdElement.attributeGroup)
+            if (!parent.HasValue || parent == XsdElement.Schema ||
+                parent == XsdElement.ComplexType || parent == XsdElement.Restriction || parent == XsdElement.Extension ||
+                parent == XsdElement.AttributeGroup)
             {
             }
             else if (parent != null)
@@ -280,8 +280,8 @@ namespace XmlStudio.Models
         /// <returns>attributeGroup element</returns>
         public static BigXmlNode CreateElementAttributeGroup(IXsdModel model, string id, string name, string @ref, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema || parent == XsdElement.attributeGroup ||
-                parent == XsdElement.complexType || parent == XsdElement.extension || parent == XsdElement.restriction)
+            if (!parent.HasValue || parent == XsdElement.Schema || parent == XsdElement.AttributeGroup ||
+                parent == XsdElement.ComplexType || parent == XsdElement.Extension || parent == XsdElement.Restriction)
             {
             }
             else if (parent != null)
@@ -318,9 +318,9 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementChoice(IXsdModel model, string id, string maxOccurs, string minOccurs,
             IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.group || parent == XsdElement.choice ||
-                parent == XsdElement.sequence || parent == XsdElement.complexType ||
-                parent == XsdElement.restriction || parent == XsdElement.extension)
+            if (!parent.HasValue || parent == XsdElement.Group || parent == XsdElement.Choice ||
+                parent == XsdElement.Sequence || parent == XsdElement.ComplexType ||
+                parent == XsdElement.Restriction || parent == XsdElement.Extension)
             {
             }
             else if (parent != null)
@@ -347,7 +347,7 @@ namespace XmlStudio.Models
         /// <returns>complexContent element</returns>
         public static BigXmlNode CreateElementComplexContent(IXsdModel model, string id, bool? mixed, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.complexType)
+            if (!parent.HasValue || parent == XsdElement.ComplexType)
             {
             }
             else if (parent != null)
@@ -384,8 +384,8 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementComplexType(IXsdModel model, string id, string name, bool? @abstract, bool? mixed, string block, string final,
             IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema || parent == XsdElement.redefine ||
-                parent == XsdElement.element)
+            if (!parent.HasValue || parent == XsdElement.Schema || parent == XsdElement.Redefine ||
+                parent == XsdElement.Element)
             {
             }
             else if (parent != null)
@@ -437,7 +437,7 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementDocumentation(IXsdModel model, string source, string lang, XsdElement? parent)
         {
             // documentation, like appInfo, is allowed only under annotation.
-            if (!parent.HasValue || parent == XsdElement.annotation)
+            if (!parent.HasValue || parent == XsdElement.Annotation)
             {
             }
             else if (parent != null)
@@ -487,8 +487,8 @@ namespace XmlStudio.Models
             string substitutionGroup, string @default, string @fixed, Form? form, string maxOccurs, string minOccurs,
             bool? nillable, bool? @abstract, string block, string final, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.group || parent == XsdElement.sequence ||
-                parent == XsdElement.schema || parent == XsdElement.choice || parent == XsdElement.all)
+            if (!parent.HasValue || parent == XsdElement.Group || parent == XsdElement.Sequence ||
+                parent == XsdElement.Schema || parent == XsdElement.Choice || parent == XsdElement.All)
             {
             }
             else if (parent != null)
@@ -583,7 +583,7 @@ namespace XmlStudio.Models
         /// <returns>extension element</returns>
         public static BigXmlNode CreateElementExtension(IXsdModel model, string id, string @base, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.simpleContent || parent == XsdElement.complexContent)
+            if (!parent.HasValue || parent == XsdElement.SimpleContent || parent == XsdElement.ComplexContent)
             {
             }
             else if (parent != null)
@@ -620,7 +620,7 @@ namespace XmlStudio.Models
         /// <returns>field element</returns>
         public static BigXmlNode CreateElementField(IXsdModel model, string id, string xpath, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.key || parent == XsdElement.keyref || parent == XsdElement.unique)
+            if (!parent.HasValue || parent == XsdElement.Key || parent == XsdElement.KeyRef || parent == XsdElement.Unique)
             {
             }
             else if (parent != null)
@@ -657,9 +657,9 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementGroup(IXsdModel model, string id, string name, string @ref, string maxOccurs, string minOccurs,
             IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema ||
-                parent == XsdElement.complexType || parent == XsdElement.extension || parent == XsdElement.restriction ||
-                parent == XsdElement.choice || parent == XsdElement.sequence)
+            if (!parent.HasValue || parent == XsdElement.Schema ||
+                parent == XsdElement.ComplexType || parent == XsdElement.Extension || parent == XsdElement.Restriction ||
+                parent == XsdElement.Choice || parent == XsdElement.Sequence)
             {
             }
             else if (parent != null)
@@ -697,7 +697,7 @@ namespace XmlStudio.Models
         /// <returns>import element</returns>
         public static BigXmlNode CreateElementImport(IXsdModel model, string id, string @namespace, string schemaLocation, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema)
+            if (!parent.HasValue || parent == XsdElement.Schema)
             {
             }
             else if (parent != null)
@@ -732,7 +732,7 @@ namespace XmlStudio.Models
         /// <returns>include element</returns>
         public static BigXmlNode CreateElementInclude(IXsdModel model, string id, string schemaLocation, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema)
+            if (!parent.HasValue || parent == XsdElement.Schema)
             {
             }
             else if (parent != null)
@@ -764,7 +764,7 @@ namespace XmlStudio.Models
         /// <returns>key element</returns>
         public static BigXmlNode CreateElementKey(IXsdModel model, string id, string name, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.element)
+            if (!parent.HasValue || parent == XsdElement.Element)
             {
             }
             else if (parent != null)
@@ -799,7 +799,7 @@ namespace XmlStudio.Models
         /// <returns>keyRef element</returns>
         public static BigXmlNode CreateElementKeyRef(IXsdModel model, string id, string name, string refer, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.element)
+            if (!parent.HasValue || parent == XsdElement.Element)
             {
             }
             else if (parent != null)
@@ -839,7 +839,7 @@ namespace XmlStudio.Models
         /// <returns>list element</returns>
         public static BigXmlNode CreateElementList(IXsdModel model, string id, string itemType, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.simpleType)
+            if (!parent.HasValue || parent == XsdElement.SimpleType)
             {
             }
             else if (parent != null)
@@ -871,7 +871,7 @@ namespace XmlStudio.Models
         /// <returns>notation element</returns>
         public static BigXmlNode CreateElementNotation(IXsdModel model, string id, string name, string @public, string system, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema)
+            if (!parent.HasValue || parent == XsdElement.Schema)
             {
             }
             else if (parent != null)
@@ -915,7 +915,7 @@ namespace XmlStudio.Models
         /// <returns>redefine element</returns>
         public static BigXmlNode CreateElementRedefine(IXsdModel model, string id, string schemaLocation, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.schema)
+            if (!parent.HasValue || parent == XsdElement.Schema)
             {
             }
             else if (parent != null)
@@ -947,8 +947,8 @@ namespace XmlStudio.Models
         /// <returns>restriction element</returns>
         public static BigXmlNode CreateElementRestriction(IXsdModel model, string id, string @base, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.simpleType || parent == XsdElement.simpleContent
-                || parent == XsdElement.complexContent)
+            if (!parent.HasValue || parent == XsdElement.SimpleType || parent == XsdElement.SimpleContent
+                || parent == XsdElement.ComplexContent)
             {
             }
             else if (parent != null)
@@ -1048,7 +1048,7 @@ namespace XmlStudio.Models
         /// <returns>selector element</returns>
         public static BigXmlNode CreateElementSelector(IXsdModel model, string id, string xpath, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.key || parent == XsdElement.keyref || parent == XsdElement.unique)
+            if (!parent.HasValue || parent == XsdElement.Key || parent == XsdElement.KeyRef || parent == XsdElement.Unique)
             {
             }
             else if (parent != null)
@@ -1082,9 +1082,9 @@ namespace XmlStudio.Models
         public static BigXmlNode CreateElementSequence(IXsdModel model, string id, string maxOccurs, string minOccurs,
             IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.group || parent == XsdElement.choice ||
-                parent == XsdElement.sequence || parent == XsdElement.complexType ||
-                parent == XsdElement.restriction || parent == XsdElement.extension)
+            if (!parent.HasValue || parent == XsdElement.Group || parent == XsdElement.Choice ||
+                parent == XsdElement.Sequence || parent == XsdElement.ComplexType ||
+                parent == XsdElement.Restriction || parent == XsdElement.Extension)
             {
             }
             else if (parent != null)
@@ -1111,7 +1111,7 @@ namespace XmlStudio.Models
         /// <returns>simpleContent element</returns>
         public static BigXmlNode CreateElementSimpleContent(IXsdModel model, string id, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.complexType)
+            if (!parent.HasValue || parent == XsdElement.ComplexType)
             {
             }
             else if (parent != null)
@@ -1137,9 +1137,9 @@ namespace XmlStudio.Models
         /// <returns>simpleType element</returns>
         public static BigXmlNode CreateElementSimpleType(IXsdModel model, string id, string name, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.attribute || parent == XsdElement.element ||
-                parent == XsdElement.schema || parent == XsdElement.restriction || parent == XsdElement.list ||
-                parent == XsdElement.union)
+            if (!parent.HasValue || parent == XsdElement.Attribute || parent == XsdElement.Element ||
+                parent == XsdElement.Schema || parent == XsdElement.Restriction || parent == XsdElement.List ||
+                parent == XsdElement.Union)
             {
             }
             else if (parent != null)
@@ -1169,7 +1169,7 @@ namespace XmlStudio.Models
         /// <returns>union element</returns>
         public static BigXmlNode CreateElementUnion(IXsdModel model, string id, string memberTypes, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.simpleType)
+            if (!parent.HasValue || parent == XsdElement.SimpleType)
             {
             }
             else if (parent != null)
@@ -1199,7 +1199,7 @@ namespace XmlStudio.Models
         /// <returns>unique element</returns>
         public static BigXmlNode CreateElementUnique(IXsdModel model, string id, string name, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            if (!parent.HasValue || parent == XsdElement.element)
+            if (!parent.HasValue || parent == XsdElement.Element)
             {
             }
             else if (parent != null)

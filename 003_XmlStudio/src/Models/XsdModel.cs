@@ -227,51 +227,51 @@ namespace XmlStudio.Models {
         /// CreateFacet as is, with no check against the facet kind.
         /// </summary>
         public BigXmlNode CreateElementEnumeration(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.Enumeration, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.enumeration, value);
         }
 
         public BigXmlNode CreateElementFractionDigits(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.FractionDigits, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.fractionDigits, value);
         }
 
         public BigXmlNode CreateElementLength(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.Length, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.length, value);
         }
 
         public BigXmlNode CreateElementMaxExclusive(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.MaxExclusive, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.maxExclusive, value);
         }
 
         public BigXmlNode CreateElementMaxInclusive(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.MaxInclusive, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.maxInclusive, value);
         }
 
         public BigXmlNode CreateElementMaxLength(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.MaxLength, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.maxLength, value);
         }
 
         public BigXmlNode CreateElementMinExclusive(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.MinExclusive, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.minExclusive, value);
         }
 
         public BigXmlNode CreateElementMinInclusive(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.MinInclusive, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.minInclusive, value);
         }
 
         public BigXmlNode CreateElementMinLength(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.MinLength, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.minLength, value);
         }
 
         public BigXmlNode CreateElementPattern(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.Pattern, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.pattern, value);
         }
 
         public BigXmlNode CreateElementTotalDigits(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.TotalDigits, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.totalDigits, value);
         }
 
         public BigXmlNode CreateElementWhiteSpace(string value) {
-            return XsdFactory.CreateFacet(this, XsdFacet.WhiteSpace, value);
+            return XsdFactory.CreateFacet(this, XsdFacet.whiteSpace, value);
         }
 
         #endregion

@@ -11,7 +11,7 @@ namespace XmlStudio.Utilities {
             XElement xElement = XElement.Parse(xml);
             // The root always gets the address 1, and its XmlNode is the first child of the node
             // converted from the parsed element.
-            BigXmlNodeInternal node = BigXmlNodeInternal.Create(null, new int[] { 1 });
+            BigXmlNodeInternal node = BigXmlNodeInternal.Create(new int[] { 1 });
             node.XmlNode = xElement.GetXmlNode().ChildNodes[0];
             AddChildNodes(node);
             return node;

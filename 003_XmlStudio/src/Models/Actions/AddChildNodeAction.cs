@@ -48,7 +48,7 @@ namespace XmlStudio.Models.Actions
 
             // Prepend and Append place the node at an end; only the relative modes need a
             // reference child.
-            if (mode == InsertMode.InsertAfter || mode == InsertMode.InsertBefore)
+            if (mode == InsertMode.After || mode == InsertMode.Before)
             {
                 if (refChild == null)
                 {
@@ -66,14 +66,14 @@ namespace XmlStudio.Models.Actions
 
                 // The parent's children are all inserted by position, so every one must already be
                 // loaded; placeholder slots would make the positions wrong.
-                if (this.parentNode.NodeState != ExpandState.FullyExpanded)
+                if (this.parentNode.NodeState != ExpandState.Expanded)
                 {
                     throw new InvalidOperationException("Cannot add child nodes on nodes that are not fully expanded.");
                 }
 
                 switch (this.mode)
                 {
-                    case InsertMode.Prepend:
+                    case InsertMode.First:
                         //insert it before the first in the collection
                         this.parentNode.ChildNodes.Insert(0, this.childNode);
                         this.childNode.SetParent(this.parentNode);
@@ -97,7 +97,7 @@ namespace XmlStudio.Models.Actions
                         // add the new node to the model's total counter
                         this.model.TotalNodeCount++;
                         break;
-                    case InsertMode.InsertAfter:
+                    case InsertMode.After:
                         // The last address entry is one-based, so as a zero-based index it is the
                         // slot just after refChild. For example, refChild [1,2] puts the new node
                         // at index 2.
@@ -116,7 +116,7 @@ namespace XmlStudio.Models.Actions
 
                         this.model.TotalNodeCount++;
                         break;
-                    case InsertMode.InsertBefore:
+                    case InsertMode.Before:
                         // Subtracting one gives refChild's own zero-based slot, which moves
                         // refChild down one place.
                         this.parentNode.ChildNodes.Insert(this.refChild.Address.Last() - 1, this.childNode);
@@ -133,7 +133,7 @@ namespace XmlStudio.Models.Actions
 
                         this.model.TotalNodeCount++;
                         break;
-                    case InsertMode.Append:
+                    case InsertMode.Last:
                         this.parentNode.ChildNodes.Add(this.childNode);
                         xmlParentNode.AppendChild(xmlChildNode);
                         this.childNode.SetParent(this.parentNode);

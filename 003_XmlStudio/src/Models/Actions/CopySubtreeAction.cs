@@ -41,7 +41,7 @@ namespace XmlStudio.Models.Actions {
 			// destination when its addresses are recomputed below.
 			this.copiedSubtree.SetParent(this.destination);
 			switch (this.insertMode) {
-				case InsertMode.Prefix:
+				case InsertMode.First:
 					this.destination.ChildNodes.Insert(0, this.copiedSubtree);
 					this.destination.XmlNode.InsertBefore(this.copiedSubtree.XmlNode, this.destination.XmlNode.FirstChild);
 					break;
@@ -63,7 +63,7 @@ namespace XmlStudio.Models.Actions {
 					this.destination.ChildNodes.Insert(index, this.copiedSubtree);
 					this.destination.XmlNode.InsertBefore(this.copiedSubtree.XmlNode, this.referenceNode.XmlNode);
 					break;
-				case InsertMode.Append:
+				case InsertMode.Last:
 					this.destination.ChildNodes.Add(this.copiedSubtree);
 					this.destination.XmlNode.AppendChild(this.copiedSubtree.XmlNode);
 					break;

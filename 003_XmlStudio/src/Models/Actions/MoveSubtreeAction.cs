@@ -43,7 +43,7 @@ namespace XmlStudio.Models.Actions {
 			this.subtreeToMoveParent.ChildNodes.Remove(this.subtreeToMove);
 
 			switch (this.insertMode) {
-				case InsertMode.Prefix:
+				case InsertMode.First:
 					this.newParent.ChildNodes.Insert(0, this.subtreeToMove);
 					this.newParent.XmlNode.InsertBefore(this.subtreeToMove.XmlNode, this.newParent.XmlNode.FirstChild);
 					break;
@@ -59,7 +59,7 @@ namespace XmlStudio.Models.Actions {
 					this.newParent.ChildNodes.Insert(this.newParent.ChildNodes.IndexOf(this.referenceNode), this.subtreeToMove);
 					this.newParent.XmlNode.InsertBefore(this.subtreeToMove.XmlNode, this.referenceNode.XmlNode);
 					break;
-				case InsertMode.Append:
+				case InsertMode.Last:
 					this.newParent.ChildNodes.Add(this.subtreeToMove);
 					this.newParent.XmlNode.AppendChild(this.subtreeToMove.XmlNode);
 					break;

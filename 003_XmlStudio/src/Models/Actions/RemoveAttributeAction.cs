@@ -1,4 +1,3 @@
-using XmlStudio.Common;
 using XmlStudio.DataLayer;
 using XmlStudio.Interfaces;
 using XmlStudio.Models.Events;

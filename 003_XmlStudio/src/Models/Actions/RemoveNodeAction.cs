@@ -17,7 +17,7 @@ namespace XmlStudio.Models.Actions
         BigXmlNodeInternal referenceNode;
 
         System.Xml.XmlNode xmlNodeToRemove;
-        InsertMode insertMode = InsertMode.AsFirst;
+        InsertMode insertMode = InsertMode.First;
 
         public RemoveNodeAction(IXmlModelWithNotifications model, BigXmlNodeInternal nodeToRemove)
             : base(model)
@@ -38,7 +38,7 @@ namespace XmlStudio.Models.Actions
                 this.insertMode = InsertMode.After;
                 if (this.referenceNode == null)
                 {
-                    this.insertMode = InsertMode.AsFirst;
+                    this.insertMode = InsertMode.First;
                 }
             }
 

@@ -2,7 +2,6 @@ using System.Xml;
 using XmlStudio.Models.Events;
 using XmlStudio.Interfaces;
 using GuiLabs.Undo;
-using XmlStudio.Common;
 using XmlStudio.DataLayer;
 
 namespace XmlStudio.Models.Actions
