@@ -891,7 +891,7 @@ namespace XmlStudio.Models
 
             IEqualityComparer<IBigXmlAttribute> comparer = new LambdaComparer<IBigXmlAttribute>((a, b) => a.LocalName == b.LocalName && a.Prefix == b.Prefix && a.NamespaceURI == b.NamespaceURI && a.Value == b.Value);
 
-            var attributesToRemove = oldAttributes.Values.Where(x => !attributes.Values.Contains(x, comparer));
+            var attributesToRemove = oldAttributes.Values.Where(x => !attributes.Values.Contains(x, comparer)).ToList();
             var attributesToAdd = attributes.Values.Where(x => !oldAttributes.Values.Contains(x, comparer));
 
             using (Transaction transaction = actionManager.CreateTransaction())

@@ -69,9 +69,9 @@ namespace XmlStudio.Models.Actions {
 					break;
 			}
 
-			// Addresses are recomputed from the copy downward, so they match its new position
-			// under the destination. The nodes are then synced with the model.
-			TreeBuilder.AdjustAddresses(this.copiedSubtree, this.model);
+			// Addresses are recomputed from the destination downward, so the copy and the siblings
+			// after it match their new positions. The nodes are then synced with the model.
+			TreeBuilder.AdjustAddresses(this.destination, this.model);
 			this.model.SyncNodes();
 			this.copiedSubtree.SetModified(true);
 			this.destination.SetModified(true);

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using XmlStudio.Controllers;
+using XmlStudio.Controllers.Interfaces;
+using XmlStudio.DataLayer;
+using XmlStudio.Enums;
+using XmlStudio.Interfaces;
+using XmlStudio.Models;
+
+namespace XmlStudio.Tests
+{
+    public class EditingTests : IDisposable
+    {
+        private const string Sample = "<root a=\"1\"><x><y>t</y></x><b /><c>text</c></root>";
+
+        private readonly TestFiles files = new TestFiles();
+        private readonly IController controller;
+        private readonly IXmlModel model;
+        private readonly BigXmlNode root;
+
+        public EditingTests()
+        {
+            controller = files.OpenXml(Sample, out model);
+            root = controller.GetRootElement();
+            controller.ExpandAll();
+        }
+
+        public void Dispose()
+        {
+            files.Dispose();
+        }
+
+        private string Raw()
+        {
+            // An element emptied again by an undo is written with an end tag.
+            return Regex.Replace(string.Concat(controller.GetRawXml().Split('\n').Select(l => l.Trim())), "<([^ >]+)([^>]*)></\\1>", "<$1$2 />");
+        }
+
+        private BigXmlNode Child(int index)
+        {
+            return root.ChildNodes[index];
+        }
+
+        /// <summary>
+        /// The edit shows in the raw XML, Undo brings the original back, Redo the edit again.
+        /// </summary>
+        private void AssertUndoRedo(string edited)
+        {
+            Assert.Equal(edited, Raw());
+            Assert.True(model.CanUndo);
+            controller.Undo();
+            Assert.Equal(Sample, Raw());
+            Assert.True(model.CanRedo);
+            controller.Redo();
+            Assert.Equal(edited, Raw());
+        }
+
+        [Fact]
+        public void RenameElement()
+        {
+            controller.RenameElement(Child(1), "bb");
+            controller.RenameElement(Child(2), "cc", "urn:n", "p");
+            Assert.Equal("p:cc", Child(2).Name);
+            Assert.Equal("urn:n", Child(2).NamespaceURI);
+            controller.Undo();
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><bb /><c>text</c></root>");
+        }
+
+        [Fact]
+        public void AddAndRemoveAttributes()
+        {
+            controller.AddAttribute(Child(1), "n", "v");
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><b n=\"v\" /><c>text</c></root>");
+            controller.Undo();
+            controller.AddAttribute(Child(1), "p", "n", "urn:n", "v");
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><b p:n=\"v\" xmlns:p=\"urn:n\" /><c>text</c></root>");
+            controller.Undo();
+            controller.RemoveAttribute(root, "a");
+            AssertUndoRedo("<root><x><y>t</y></x><b /><c>text</c></root>");
+            controller.Undo();
+            controller.RemoveAttribute(root, "", "a", "");
+            AssertUndoRedo("<root><x><y>t</y></x><b /><c>text</c></root>");
+        }
+
+        [Fact]
+        public void UpdateAttributesIsOneUndoStep()
+        {
+            controller.AddAttribute(root, "k", "keep");
+            controller.AddAttribute(root, "r", "gone");
+            var attributes = new Dictionary<string, IBigXmlAttribute>
+            {
+                { "a", new BigXmlAttribute("a", "2") },
+                { "k", new BigXmlAttribute("k", "keep") },
+                { "n", new BigXmlAttribute("n", "new") }
+            };
+
+            controller.UpdateAttributes(root, attributes);
+
+            Assert.Equal("a=2 k=keep n=new", Attributes(root));
+            controller.Undo();
+            Assert.Equal("a=1 k=keep r=gone", Attributes(root));
+            controller.Redo();
+            Assert.Equal("a=2 k=keep n=new", Attributes(root));
+        }
+
+        private static string Attributes(BigXmlNode node)
+        {
+            return string.Join(" ", node.Attributes.Values.Select(a => a.Name + "=" + a.Value).OrderBy(a => a));
+        }
+
+        [Fact]
+        public void AddChildElementInEveryMode()
+        {
+            var attributes = new Dictionary<string, IBigXmlAttribute> { { "n", new BigXmlAttribute("n", "v") } };
+            controller.AddChildElement(root, null, null, "first", attributes, InsertMode.First, null);
+            AssertUndoRedo("<root a=\"1\"><first n=\"v\" /><x><y>t</y></x><b /><c>text</c></root>");
+            Assert.Equal(new[] { 1, 1 }, Child(0).Address);
+            Assert.Equal(new[] { 1, 4 }, Child(3).Address);
+            controller.AddChildElement(root, null, null, "before", attributes, InsertMode.Before, Child(2));
+            controller.AddChildElement(root, null, null, "after", new Dictionary<string, IBigXmlAttribute>(), InsertMode.After, Child(2));
+            controller.AddChildElement(Child(5), "p", "urn:n", "last", new Dictionary<string, IBigXmlAttribute>(), InsertMode.Last, null);
+            Assert.Equal("<root a=\"1\"><first n=\"v\" /><x><y>t</y></x><before n=\"v\" /><after /><b /><c>text<p:last xmlns:p=\"urn:n\" /></c></root>", Raw());
+            controller.Undo();
+            controller.Undo();
+            controller.Undo();
+            controller.Undo();
+            Assert.Equal(Sample, Raw());
+        }
+
+        [Fact]
+        public void AddChildTextNode()
+        {
+            controller.AddChildTextNode(Child(1), "hello", InsertMode.Last, null);
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><b>hello</b><c>text</c></root>");
+        }
+
+        [Fact]
+        public void CreateDetachedNodes()
+        {
+            BigXmlNode element = controller.CreateElement("p", "e", "urn:n");
+            BigXmlNode text = controller.CreateTextNode("t");
+            Assert.Equal("p:e", element.Name);
+            Assert.Null(element.Parent);
+            Assert.Equal(System.Xml.XmlNodeType.Text, text.NodeType);
+            Assert.Equal(Sample, Raw());
+            model.AddChildNode(Child(1), text, InsertMode.Last, null);
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><b>t</b><c>text</c></root>");
+        }
+
+        [Fact]
+        public void RemoveNodeWithAndWithoutSubtree()
+        {
+            controller.RemoveNode(Child(0), true);
+            AssertUndoRedo("<root a=\"1\"><b /><c>text</c></root>");
+            controller.Undo();
+            controller.RemoveNode(Child(0), false);
+            AssertUndoRedo("<root a=\"1\"><y>t</y><b /><c>text</c></root>");
+        }
+
+        [Fact]
+        public void ChangeNodeOrder()
+        {
+            controller.ChangeNodeOrder(Child(2), Child(0));
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><c>text</c><b /></root>");
+            controller.Undo();
+            controller.ChangeNodeOrder(Child(1), null);
+            AssertUndoRedo("<root a=\"1\"><b /><x><y>t</y></x><c>text</c></root>");
+        }
+
+        [Fact]
+        public void ModifyTextNode()
+        {
+            controller.ModifyTextNode(Child(2).ChildNodes[0], "changed");
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><b /><c>changed</c></root>");
+        }
+
+        [Fact]
+        public void MoveAndCopySubtree()
+        {
+            controller.MoveSubtree(Child(0), Child(1), InsertMode.Last, null);
+            AssertUndoRedo("<root a=\"1\"><b><x><y>t</y></x></b><c>text</c></root>");
+            controller.Undo();
+            controller.CopySubtree(Child(0), Child(2), InsertMode.First, null);
+            AssertUndoRedo("<root a=\"1\"><x><y>t</y></x><b /><c><x><y>t</y></x>text</c></root>");
+            Assert.Equal(new[] { 1, 3, 1, 1 }, Child(2).ChildNodes[0].ChildNodes[0].Address);
+        }
+
+        [Fact]
+        public void SetAndRemoveDocumentType()
+        {
+            controller.SetDocumentType("root", null, "doc.dtd", null);
+            AssertUndoRedo("<!DOCTYPE root SYSTEM \"doc.dtd\">" + Sample);
+            controller.Undo();
+            controller.SetDocumentType("root", null, "doc.dtd", null);
+            controller.RemoveDocumentType();
+            Assert.Equal(Sample, Raw());
+            controller.Undo();
+            Assert.StartsWith("<!DOCTYPE", Raw());
+        }
+
+        [Fact]
+        public void CloseRaisesClosingThenClosed()
+        {
+            var events = new List<string>();
+            model.Closing += (s, e) => events.Add("closing:" + model.Path);
+            model.Closed += (s, e) => events.Add("closed:" + model.Path);
+            model.Close();
+            Assert.Equal(new[] { "closing:" + Path.Combine(files.Folder, "doc.xml"), "closed:" }, events);
+        }
+    }
+}
