@@ -211,5 +211,142 @@ namespace XmlStudio.Tests
             model.Close();
             Assert.Equal(new[] { "closing:" + Path.Combine(files.Folder, "doc.xml"), "closed:" }, events);
         }
+
+        [Fact]
+        public void CreateRootElementOfANewDocument()
+        {
+            IXmlModel newModel = ModelFactory.CreateXmlModel();
+            IController newController = ControllerFactory.CreateController(newModel, null);
+
+            newController.CreateRootElement("r");
+            Assert.Equal("<r />", newController.GetRawXml());
+            newController.Undo();
+            Assert.Equal(string.Empty, newController.GetRawXml());
+            newController.Redo();
+            Assert.Equal("<r />", newController.GetRawXml());
+            newController.Undo();
+
+            newController.CreateRootElement("p", "r", "urn:n");
+            Assert.Equal("<p:r xmlns:p=\"urn:n\" />", newController.GetRawXml());
+            newController.Undo();
+
+            newController.CreateRootElement("p", "r", "urn:n", new IBigXmlAttribute[] { new BigXmlAttribute("a", "1"), new BigXmlAttribute("q", "b", "urn:q", "2") });
+            Assert.Equal("<p:r a=\"1\" q:b=\"2\" xmlns:q=\"urn:q\" xmlns:p=\"urn:n\" />", newController.GetRawXml());
+            newController.Undo();
+            Assert.Equal(string.Empty, newController.GetRawXml());
+        }
+
+        [Fact]
+        public void RemoveRootWithOneChild()
+        {
+            controller.RemoveNode(Child(1), true);
+            controller.RemoveNode(Child(1), true);
+            BigXmlNode x = Child(0);
+            controller.RemoveNode(root, false);
+            Assert.Equal("<x><y>t</y></x>", Raw());
+            Assert.Same(x, controller.GetRootElement());
+            controller.Undo();
+            Assert.Equal("<root a=\"1\"><x><y>t</y></x></root>", Raw());
+            Assert.Same(root, x.Parent);
+            controller.Redo();
+            Assert.Equal("<x><y>t</y></x>", Raw());
+
+            controller.RemoveNode(x, true);
+            controller.CreateRootElement("empty");
+            controller.RemoveNode(controller.GetRootElement(), false);
+            Assert.Equal(string.Empty, controller.GetRawXml());
+            controller.Undo();
+            Assert.Equal("<empty />", Raw());
+        }
+
+        [Fact]
+        public void EditsThatAreRefused()
+        {
+            Assert.Throws<InvalidOperationException>(() => controller.RemoveNode(root, false));
+
+            controller.AddAttribute(Child(0).ChildNodes[0], "n", "v");
+            Assert.Throws<InvalidOperationException>(() => controller.CollapseNode(Child(0)));
+
+            controller.CollapseNode(Child(2));
+            Assert.Throws<InvalidOperationException>(() => controller.RemoveNode(Child(2), false));
+            Assert.Throws<InvalidOperationException>(() => controller.AddChildTextNode(Child(2), "t", InsertMode.Last, null));
+            Assert.Equal("<root a=\"1\"><x><y n=\"v\">t</y></x><b /><c /></root>", Raw());
+        }
+
+        [Fact]
+        public void FailingUpdateAttributesRollsBack()
+        {
+            var attributes = new Dictionary<string, IBigXmlAttribute>
+            {
+                { "n", new BigXmlAttribute("n", "v") },
+                { "bad", new BigXmlAttribute("bad name", "v") }
+            };
+
+            Assert.ThrowsAny<Exception>(() => controller.AddChildElement(root, null, null, "e", attributes, InsertMode.First, null));
+
+            Assert.Equal("<root a=\"1\"><e /><x><y>t</y></x><b /><c>text</c></root>", Raw());
+            controller.Undo();
+            Assert.Equal(Sample, Raw());
+        }
+
+        [Fact]
+        public void EditsRaiseEventsWithTheirNodes()
+        {
+            var events = new List<string>();
+            model.NodeAdded += (s, e) => events.Add("added " + e.AddedNode.Name + " to " + e.Parent.Name);
+            model.NodeRemoved += (s, e) => events.Add("removed " + e.RemovedNode.Name);
+            model.AttributeAdded += (s, e) => events.Add("attribute added " + e.Attribute.Name + " to " + e.Node.Name);
+            model.AttributeRemoved += (s, e) => events.Add("attribute removed " + e.Attribute.Name + " from " + e.Node.Name);
+            model.RootElementChanged += (s, e) => events.Add("root " + e.NewRoot.Name);
+            int rawChanges = 0;
+            model.RawXmlChanged += (s, e) => rawChanges++;
+
+            controller.AddChildElement(Child(1), null, null, "n", new Dictionary<string, IBigXmlAttribute> { { "a", new BigXmlAttribute("a", "1") } }, InsertMode.Last, null);
+            controller.RemoveAttribute(root, "a");
+            controller.RemoveNode(Child(1), true);
+            controller.RemoveNode(Child(1), true);
+            controller.RemoveNode(root, false);
+
+            Assert.Equal(new[] { "added n to b", "attribute added a to n", "attribute removed a from root", "removed b", "removed c", "root x" }, events);
+            Assert.True(rawChanges >= 6);
+        }
+
+        [Fact]
+        public void CopySubtreeHoldingNewAndUnloadedNodes()
+        {
+            controller.AddChildElement(Child(1), null, null, "new", new Dictionary<string, IBigXmlAttribute>(), InsertMode.Last, null);
+            controller.CopySubtree(Child(1), Child(2), InsertMode.Last, null);
+            Assert.Equal("<root a=\"1\"><x><y>t</y></x><b><new /></b><c>text<b><new /></b></c></root>", Raw());
+
+            controller.Undo();
+            controller.Undo();
+            controller.CollapseNode(Child(0));
+            controller.CopySubtree(Child(0), Child(1), InsertMode.Last, null);
+            Assert.Equal(ExpandState.Collapsed, Child(1).ChildNodes[0].NodeState);
+            string target = Path.Combine(files.Folder, "copy.xml");
+            model.Save(target, false);
+            Assert.Equal("<root a=\"1\"><x><y>t</y></x><b><x><y>t</y></x></b><c>text</c></root>", string.Concat(File.ReadAllLines(target).Skip(1).Select(l => l.Trim())));
+        }
+
+        [Fact]
+        public void RemoveWithoutSubtreeNeedsTheParentFullyExpanded()
+        {
+            controller.CollapseNode(root);
+            controller.ExpandNode(root, "1");
+            controller.ExpandNode(Child(0));
+
+            Assert.Throws<InvalidOperationException>(() => controller.RemoveNode(Child(0), false));
+
+            Assert.Equal("<root a=\"1\"><x><y /></x></root>", Raw());
+            Assert.False(model.CanUndo);
+        }
+
+        [Fact]
+        public void UndoneRootRemovalKeepsItsNodesSelectable()
+        {
+            controller.RemoveNode(root, true);
+            controller.Undo();
+            Assert.Equal("y", controller.SelectNodes("//y").Single().Name);
+        }
     }
 }

@@ -35,27 +35,31 @@ namespace XmlStudio.DataLayer
         }
 
         /// <summary>
-        /// Copies only the children that are loaded: null entries are skipped. The copy has no
-        /// parent, and its address arrays are cloned so they are not shared with the source node.
+        /// Copies the loaded children; children not loaded stay null slots, so the copy reads them
+        /// from the file through its original address. The copy has no parent, and its address
+        /// arrays are cloned so they are not shared with the source node.
         /// </summary>
         public BigXmlNodeInternal DeepCopy()
         {
             var children = this.ChildNodes
-                .Cast<BigXmlNodeInternal>().Where(child => child != null)
-                .Select(child => child.DeepCopy())
+                .Cast<BigXmlNodeInternal>()
+                .Select(child => child?.DeepCopy())
                 .ToList();
 
             // CloneNode(false) leaves out the children; they are appended below so the XmlNode
             // tree matches ChildNodes.
-            var result = new BigXmlNodeInternal(this.xmlNode.CloneNode(false), null, this.address.DeepClone(), this.originalAddress.DeepClone());
+            var result = new BigXmlNodeInternal(this.xmlNode.CloneNode(false), null, this.address.DeepClone(), this.originalAddress?.DeepClone());
             result.ChildNodes.Clear();
 
-            foreach (var child in children.Where(c => c != null))
+            foreach (var child in children)
             {
                 result.ChildNodes.Add(child);
-                result.xmlNode.AppendChild(child.xmlNode);
-                // Each copied child is re-parented to the copy, not the original.
-                child.SetParent(result);
+                if (child != null)
+                {
+                    result.xmlNode.AppendChild(child.xmlNode);
+                    // Each copied child is re-parented to the copy, not the original.
+                    child.SetParent(result);
+                }
             }
 
             return result;

@@ -709,11 +709,12 @@ namespace XmlStudio.Models
 
         /// <summary>
         /// Removing only the node means re-attaching its children to the parent, so every child
-        /// must be loaded (Full), since null placeholders cannot be moved.
+        /// must be loaded (Expanded), since null placeholders cannot be moved, and so must the
+        /// parent's, since children are only added to a fully expanded parent.
         /// </summary>
         public void RemoveNode(BigXmlNode nodeToRemove, bool removeSubtree)
         {
-            if (!removeSubtree && nodeToRemove.NodeState != ExpandState.Expanded)
+            if (!removeSubtree && (nodeToRemove.NodeState != ExpandState.Expanded || nodeToRemove.Parent?.NodeState == ExpandState.PartiallyExpanded))
             {
                 throw new InvalidOperationException("Cannot remove node without its subtree if it is not fully expanded.");
             }
@@ -737,7 +738,12 @@ namespace XmlStudio.Models
                 {
                     //Delete the root node with at most one child
                     var child = nodeToRemove.TotalChildCount > 0 ? nodeToRemove.ChildNodes[0] : null;
-
+                    // With no child to take its place the root simply goes, as with its subtree.
+                    if (child == null)
+                    {
+                        actionManager.RecordAction(new RemoveNodeAction(this, node));
+                        return;
+                    }
 
                     using (Transaction transaction = actionManager.CreateTransaction())
                     {

@@ -159,7 +159,7 @@ namespace XmlStudio.Models.Actions
             {
                 // add the new node as the root node
                 this.model.Root = this.childNode;
-                this.model.AddNode(this.childNode.XmlNode, this.childNode);
+                this.model.AddNodeWithChildren(this.childNode);
                 this.model.SetModified(true);
                 this.model.OnRootElementAdded(new RootElementAddedEventArgs<BigXmlNode>(this.childNode));
                 this.model.OnRawXmlChanged(new RawXmlChangedEventArgs());

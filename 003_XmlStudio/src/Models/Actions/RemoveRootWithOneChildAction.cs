@@ -27,7 +27,7 @@ namespace XmlStudio.Models.Actions
                 throw new InvalidOperationException("Node to remove is not a root.");
             }
             // Checked at construction, so the limit of one child is enforced before execution.
-            // Execute still reads ChildNodes[0], which fails on a root with no children.
+            // Execute reads ChildNodes[0]; XmlModel removes a root with no children as a whole.
             if (rootToRemove.TotalChildCount > 1)
             {
                 throw new InvalidOperationException("Cannot remove root element with more than 1 child node.");
@@ -73,6 +73,7 @@ namespace XmlStudio.Models.Actions
                 // only child again.
                 model.Root = oldRootNode;
                 oldRootNode.XmlNode.AppendChild(currentNode.XmlNode);
+                currentNode.SetParent(oldRootNode);
                 // The model's change flag returns to its value from before execution rather than
                 // being cleared.
                 model.SetModified(modelWasModified);
