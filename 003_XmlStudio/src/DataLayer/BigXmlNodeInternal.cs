@@ -138,13 +138,10 @@ namespace XmlStudio.DataLayer
                             writer.WriteStartElement(nav.Prefix, nav.LocalName, nav.NamespaceURI);
                         }
 
-                        if (nav.MoveToFirstAttribute())
+                        // The DOM attributes include the namespace declarations, in their order.
+                        foreach (XmlAttribute attribute in this.xmlNode.Attributes)
                         {
-                            do
-                            {
-                                writer.WriteAttributeString(nav.Prefix, nav.LocalName, nav.NamespaceURI, nav.Value);
-                            }
-                            while (nav.MoveToNextAttribute());
+                            writer.WriteAttributeString(attribute.Prefix, attribute.LocalName, attribute.NamespaceURI, attribute.Value);
                         }
 
                         // Expanded means all children are in memory. Collapsed means none are, so

@@ -475,13 +475,6 @@ namespace XmlStudio.DataLayer
                 if (!string.IsNullOrEmpty(prefix) && prefix == this.reader.Prefix)
                 {
                     writer.WriteStartElement(this.reader.LocalName, this.reader.NamespaceURI);
-                    if (this.reader.IsEmptyElement)
-                    {
-                        writer.WriteEndElement();
-                        // An empty root is closed at once, and clearing writeRoot stops the final
-                        // WriteEndElement from closing it a second time.
-                        writeRoot = false;
-                    }
                 }
                 else
                 {
@@ -568,10 +561,6 @@ namespace XmlStudio.DataLayer
                             if (!string.IsNullOrEmpty(prefix) && prefix == this.reader.Prefix)
                             {
                                 writer.WriteStartElement(this.reader.LocalName, this.reader.NamespaceURI);
-                                if (this.reader.IsEmptyElement)
-                                {
-                                    writer.WriteEndElement();
-                                }
                             }
                             else
                             {
@@ -695,11 +684,6 @@ namespace XmlStudio.DataLayer
                 if (!string.IsNullOrEmpty(prefix) && prefix == this.reader.Prefix)
                 {
                     writer.WriteStartElement(this.reader.LocalName, this.reader.NamespaceURI);
-                    if (this.reader.IsEmptyElement)
-                    {
-                        writer.WriteEndElement();
-                        writeRoot = false;
-                    }
                 }
                 else
                 {
@@ -758,10 +742,6 @@ namespace XmlStudio.DataLayer
                         if (!string.IsNullOrEmpty(prefix) && prefix == this.reader.Prefix)
                         {
                             writer.WriteStartElement(this.reader.LocalName, this.reader.NamespaceURI);
-                            if (this.reader.IsEmptyElement)
-                            {
-                                writer.WriteEndElement();
-                            }
                         }
                         else
                         {
@@ -1030,7 +1010,7 @@ namespace XmlStudio.DataLayer
                                 this.reader.Name,
                                 this.reader.GetAttribute("PUBLIC"),
                                 this.reader.GetAttribute("SYSTEM"),
-                                this.reader.Value);
+                                string.IsNullOrEmpty(this.reader.Value) ? null : this.reader.Value);
                             return result;
                         case XmlNodeType.Element:
                             return null;
@@ -1188,16 +1168,8 @@ namespace XmlStudio.DataLayer
                 {
                     if (reader.NodeType == XmlNodeType.Attribute)
                     {
-                        // Namespace declarations are skipped here because CreateElement with a
-                        // namespace URI already records them.
-                        if (reader.Prefix == "xmlns" || reader.Name == "xmlns")
-                        {
-                            //xmlns:a="namespace"
-                            //xmlns="namespace"
-                            //already handled by element creation above
-                            continue;
-                        }
-
+                        // Namespace declarations are kept too: a prefix may be used only in
+                        // attribute values, such as type="tns:T" in a schema.
                         var attr = this.document.CreateAttribute(reader.Prefix, reader.LocalName, reader.NamespaceURI);
                         attr.Value = reader.Value;
                         element.SetAttributeNode(attr);

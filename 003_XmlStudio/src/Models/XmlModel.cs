@@ -396,7 +396,7 @@ namespace XmlStudio.Models
             {
                 OnStatusUpdated(new StatusUpdatedEventArgs(LanguageDictionary.GetDictionary(LanguageContext.Instance.Culture).Translate<string>("XmlModel.SavingFile", "Text")));
                 SaveSettings settings = e.Argument as SaveSettings;
-                SaveCore(settings.FileName, settings.UpdateAddress);
+                SaveCore(settings.FileName, settings.UpdateAddress, sender as BackgroundWorker);
                 // Later on-demand reads come from the file just written.
                 Reader.Path = settings.FileName;
                 this.actionManager.Clear();
@@ -411,7 +411,7 @@ namespace XmlStudio.Models
         /// the whole tree was written. A failed write therefore never leaves the target
         /// half-written. On an exception the temporary file is deleted and the exception rethrown.
         /// </summary>
-        private void SaveCore(string fileName, bool updateAddresses)
+        private void SaveCore(string fileName, bool updateAddresses, BackgroundWorker worker = null)
         {
             string tempFileName;
             do
@@ -432,7 +432,7 @@ namespace XmlStudio.Models
                 // persist between saves.
                 BigXmlNodeInternal.NodeCount = 0;
                 BigXmlNodeInternal.Total = TotalNodeCount;
-                ((BigXmlNodeInternal)Root).Save(xmlWriter, xmlDocument.Reader, updateAddresses, saveBackgroundWorker);
+                ((BigXmlNodeInternal)Root).Save(xmlWriter, xmlDocument.Reader, updateAddresses, worker);
             }
             catch (Exception)
             {
@@ -528,7 +528,7 @@ namespace XmlStudio.Models
             if (node.OriginalAddress != null)
             {
                 RemoveNodes(node);
-                var wholeSubtree = xmlDocument.Reader.GetAllFromAddress(node.Address);
+                var wholeSubtree = xmlDocument.Reader.GetAllFromAddress(node.OriginalAddress);
                 // The root has no parent, so for the root only the wrapper's XmlNode is swapped
                 // and nothing is replaced in a parent DOM.
                 if (node.Parent != null)
@@ -709,12 +709,16 @@ namespace XmlStudio.Models
 
         /// <summary>
         /// Removing only the node means re-attaching its children to the parent, so every child
-        /// must be loaded (Expanded), since null placeholders cannot be moved, and so must the
-        /// parent's, since children are only added to a fully expanded parent.
+        /// must be loaded (Expanded), since null placeholders cannot be moved. Unloaded children
+        /// are read from the file by their position, so the parent must be fully expanded too.
         /// </summary>
         public void RemoveNode(BigXmlNode nodeToRemove, bool removeSubtree)
         {
-            if (!removeSubtree && (nodeToRemove.NodeState != ExpandState.Expanded || nodeToRemove.Parent?.NodeState == ExpandState.PartiallyExpanded))
+            if (nodeToRemove.Parent?.NodeState == ExpandState.PartiallyExpanded)
+            {
+                throw new InvalidOperationException("Cannot remove child nodes of nodes that are not fully expanded.");
+            }
+            if (!removeSubtree && nodeToRemove.NodeState != ExpandState.Expanded)
             {
                 throw new InvalidOperationException("Cannot remove node without its subtree if it is not fully expanded.");
             }
@@ -1387,7 +1391,7 @@ namespace XmlStudio.Models
                         if (child != null)
                         {
                             AddNode(child.XmlNode, child);
-                            node.XmlNode.AppendChild(child.XmlNode);
+                            node.XmlNode.AppendChild(((BigXmlNodeInternal)child).XmlNode);
                             child.SetParent(node);
                             // Children just read from the file start out unmodified.
                             child.SetModified(false);
@@ -1414,6 +1418,10 @@ namespace XmlStudio.Models
                             child.SetModified(false);
                         }
                     }
+                    // The new children were appended at the end of the DOM node; appending every
+                    // loaded child again in slot order restores document order.
+                    foreach (var child in node.ChildNodes.Where(x => x != null))
+                        node.XmlNode.AppendChild(((BigXmlNodeInternal)child).XmlNode);
                 }
                 else
                 {
