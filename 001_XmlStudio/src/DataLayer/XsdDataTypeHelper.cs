@@ -63,11 +63,11 @@ namespace XmlStudio.DataLayer
 
         /// <summary>
         /// Schema spellings in the same order as builtInXsdTypes; index 0 pairs AnyUri with
-        /// "anyUri", index 18 Id with "ID".
+        /// "anyURI", index 18 Id with "ID".
         /// </summary>
         static private List<string> builtInXsdTypesString
             = new List<string>() {
-            "anyUri",
+            "anyURI",
             "base64Binary",
             "boolean",
             "byte",
@@ -250,7 +250,7 @@ namespace XmlStudio.DataLayer
             // same enum value.
             switch (type) {
                 case XsdBuiltInDataType.AnyUri:
-                    return "anyUri";
+                    return "anyURI";
                 case XsdBuiltInDataType.Base64Binary:
                     return "base64Binary";
                 case XsdBuiltInDataType.Boolean:

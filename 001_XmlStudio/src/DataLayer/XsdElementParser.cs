@@ -86,7 +86,7 @@ namespace XmlStudio.DataLayer
                 case XsdElement.Annotation: return "annotation";
                 case XsdElement.Any: return "any";
                 case XsdElement.AnyAttribute: return "anyAttribute";
-                case XsdElement.AppInfo: return "appInfo";
+                case XsdElement.AppInfo: return "appinfo";
                 case XsdElement.Attribute: return "attribute";
                 case XsdElement.AttributeGroup: return "attributeGroup";
                 case XsdElement.Choice: return "choice";
@@ -100,7 +100,7 @@ namespace XmlStudio.DataLayer
                 case XsdElement.Import: return "import";
                 case XsdElement.Include: return "include";
                 case XsdElement.Key: return "key";
-                case XsdElement.KeyRef: return "keyRef";
+                case XsdElement.KeyRef: return "keyref";
                 case XsdElement.List: return "list";
                 case XsdElement.Notation: return "notation";
                 case XsdElement.Redefine: return "redefine";

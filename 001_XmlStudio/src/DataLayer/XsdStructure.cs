@@ -120,9 +120,10 @@ namespace XmlStudio.DataLayer {
 					mainGroup.Items.Add( attributesWithAnyAttributeGroup );
 					mainGroup.Multiplicity = Multiplicity.One;
 					mainGroup.Operator = GroupOperator.And;
-					// The Operator and Multiplicity of this outer group are not set here, so they
-					// keep whatever the group type starts with.
+					// Exactly one of simpleContent, complexContent or the model group part.
 					var finalGroup = new XsdStructureGroup();
+					finalGroup.Operator = GroupOperator.Or;
+					finalGroup.Multiplicity = Multiplicity.One;
 					finalGroup.Items.Add( new XsdStructureItem { ElementType = XsdElement.SimpleContent, Multiplicity = Multiplicity.One } );
 					finalGroup.Items.Add( new XsdStructureItem { ElementType = XsdElement.ComplexContent, Multiplicity = Multiplicity.One } );
 					finalGroup.Items.Add( mainGroup );
@@ -276,7 +277,7 @@ namespace XmlStudio.DataLayer {
 							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.MinExclusive, Multiplicity = Multiplicity.One } );
 							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.MinInclusive, Multiplicity = Multiplicity.One } );
 							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.MaxExclusive, Multiplicity = Multiplicity.One } );
-							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.MinInclusive, Multiplicity = Multiplicity.One } );
+							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.MaxInclusive, Multiplicity = Multiplicity.One } );
 							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.TotalDigits, Multiplicity = Multiplicity.One } );
 							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.FractionDigits, Multiplicity = Multiplicity.One } );
 							innerInnerGroup1.Items.Add( new XsdStructureItem { ElementType = XsdElement.Length, Multiplicity = Multiplicity.One } );
@@ -305,7 +306,7 @@ namespace XmlStudio.DataLayer {
 							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.MinExclusive, Multiplicity = Multiplicity.One } );
 							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.MinInclusive, Multiplicity = Multiplicity.One } );
 							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.MaxExclusive, Multiplicity = Multiplicity.One } );
-							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.MinInclusive, Multiplicity = Multiplicity.One } );
+							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.MaxInclusive, Multiplicity = Multiplicity.One } );
 							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.TotalDigits, Multiplicity = Multiplicity.One } );
 							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.FractionDigits, Multiplicity = Multiplicity.One } );
 							innerInnerGroup2.Items.Add( new XsdStructureItem { ElementType = XsdElement.Length, Multiplicity = Multiplicity.One } );
@@ -418,10 +419,11 @@ namespace XmlStudio.DataLayer {
 						innerInnerGroup7,
 						innerInnerGroup10
 				    };
-				// The Operator and Multiplicity of this group are not set here, so the single
-				// restriction or extension choice depends on how the group type starts.
+				// Exactly one of restriction or extension.
 				case XsdElement.SimpleContent:
 					var innerGroup10 = new XsdStructureGroup();
+					innerGroup10.Operator = GroupOperator.Or;
+					innerGroup10.Multiplicity = Multiplicity.One;
 					innerGroup10.Items.Add( new XsdStructureItem { ElementType = XsdElement.Restriction, Multiplicity = Multiplicity.One } );
 					innerGroup10.Items.Add( new XsdStructureItem { ElementType = XsdElement.Extension, Multiplicity = Multiplicity.One } );
 				    return new List<XsdStructureItem> {

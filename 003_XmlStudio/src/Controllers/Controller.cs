@@ -105,6 +105,7 @@ namespace XmlStudio.Controllers
         public void SetModel(IXmlModel model)
         {
             this.xmlModel = model;
+            this.xsdModel = model as IXsdModel;
         }
 
         /// <summary>

@@ -192,7 +192,7 @@ namespace XmlStudio.Models
                 AddXsdAttribute(attributes, "source", source);
             }
 
-            return CreateElement(model, "appInfo", attributes);
+            return CreateElement(model, "appinfo", attributes);
         }
 
         /// <summary>
@@ -825,7 +825,7 @@ namespace XmlStudio.Models
 
             AddXsdAttribute(attributes, "refer", refer);
             AddAdditionalAttributes(attributes, additionalAttributes);
-            return CreateElement(model, "keyRef", attributes);
+            return CreateElement(model, "keyref", attributes);
         }
 
         /// <summary>

@@ -58,7 +58,8 @@ namespace XmlStudio.Models {
         /// </summary>
         public override BigXmlNode GetRootElement() {
             var ret = base.GetRootElement();
-            XsPrefix = ret.Prefix;
+            // A new schema has no root yet and keeps the default prefix.
+            XsPrefix = ret != null ? ret.Prefix : XsPrefix;
             return ret;
         }
 
