@@ -20,7 +20,6 @@ using XmlStudio;
 using XmlStudio.Controllers;
 using XmlStudio.Controllers.Interfaces;
 using Microsoft.Win32;
-using XmlStudio.Common;
 using XmlStudio.Interfaces;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
@@ -68,6 +67,7 @@ namespace XmlStudio
                 default:
                     break;
             }
+			viewModel.PropertyChanged += viewModel_PropertyChanged;
 			// The constructor that takes a path sets bindings inside InitXmlMode and InitXsdMode
 			// instead.
 			SetCommandBindings();

@@ -1,4 +1,3 @@
-using QuickGraph.Collections;
 
 namespace GraphSharp.Controls
 {

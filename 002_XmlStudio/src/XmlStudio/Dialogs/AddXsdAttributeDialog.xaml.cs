@@ -113,7 +113,7 @@ namespace XmlStudio.Dialogs
         {
             get
             {
-                return this.localNameComboBox.SelectedValue.ToString();
+                return this.localNameComboBox.SelectedValue as string;
             }
         }
 

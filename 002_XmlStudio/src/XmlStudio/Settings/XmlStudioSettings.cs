@@ -39,6 +39,11 @@ namespace XmlStudio.Settings
 
         }
 
+        public IEnumerable<LayoutAlgorithm> LayoutAlgorithms
+        {
+            get { return (LayoutAlgorithm[])System.Enum.GetValues(typeof(LayoutAlgorithm)); }
+        }
+
         public LayoutAlgorithm DefaultLayoutAlgorithmType
         {
             get { return this.applicationSettings.DefaultLayoutAlgorithmType; }

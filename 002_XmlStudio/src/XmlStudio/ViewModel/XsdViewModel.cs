@@ -145,7 +145,7 @@ namespace XmlStudio.ViewModel
                     {
                         // Attributes are keyed by qualified name; two attributes with the same
                         // Name make ToDictionary throw, which lands in the handler below.
-                        controller.AddChildElement(param.Node, element.Prefix, element.NamespaceURI, element.LocalName, element.Attributes.ToDictionary<IBigXmlAttribute, string>(x => x.Name), InsertMode.LastChild);
+                        controller.AddChildElement(param.Node, element.Prefix, element.NamespaceURI, element.LocalName, element.Attributes.ToDictionary<IBigXmlAttribute, string>(x => x.Name), InsertMode.Last, null);
                     }
                 }
 

@@ -15,7 +15,7 @@ namespace XmlStudio.ViewModel.Node {
         private String namespaceUri;
         private readonly IList<XmlNodeViewModel> children = new List<XmlNodeViewModel>();
 
-        private ExpandState state = ExpandState.None;
+        private ExpandState state = ExpandState.Collapsed;
         private XmlAttributeCollectionViewModel attributes = new XmlAttributeCollectionViewModel();
         private bool isModified;
 
@@ -134,18 +134,6 @@ namespace XmlStudio.ViewModel.Node {
         private void Attributes_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
             this.IsModified = true;
         }
-
-        #region INotifyPropertyChanged Members
-
-        protected void OnPropertyChanged(String propertyName) {
-            if (this.PropertyChanged != null) {
-                this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-            }
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        #endregion
 
         #region Override Methods And Functions
 

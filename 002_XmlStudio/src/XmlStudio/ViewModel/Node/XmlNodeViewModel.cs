@@ -5,7 +5,7 @@ namespace XmlStudio.ViewModel.Node
 
     using DataLayer;
 
-    using GraphSharp.Controls;
+    using global::GraphSharp.Controls;
 
     /// <summary>
     /// Xml Node View Model, will use UI models and other elements to display data.
@@ -123,7 +123,7 @@ namespace XmlStudio.ViewModel.Node
         /// <param name="propertyName">
         /// Property name which has been changed.
         /// </param>
-        private void OnPropertyChanged(string propertyName)
+        protected void OnPropertyChanged(string propertyName)
         {                                    
             // Copy the delegate first, so a handler removed on another thread between the null
             // check and the call cannot leave a null to invoke.

@@ -1,0 +1,11 @@
+namespace XmlStudio.Controls
+{
+    /// <summary>
+    /// How the colour picker was closed.
+    /// </summary>
+    public enum DialogResult
+    {
+        OK,
+        Cancel
+    }
+}
