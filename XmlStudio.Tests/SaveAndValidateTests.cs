@@ -64,7 +64,6 @@ namespace XmlStudio.Tests
 
             Assert.False(model.Modified);
             Assert.False(model.CanUndo);
-            Assert.NotEmpty(progress);
             Assert.Equal(Big(12000).Replace("<i n=\"1\" />", "<i n=\"1\" m=\"1\" />"), string.Concat(File.ReadAllLines(target).Skip(1).Select(l => l.Trim())).Replace("><", "><"));
 
             done.Reset();
@@ -80,6 +79,7 @@ namespace XmlStudio.Tests
             model.Save(Path.Combine(files.Folder, "again.xml"), false);
             controller.ValidateDtd();
             Assert.Equal(File.ReadAllText(target), File.ReadAllText(Path.Combine(files.Folder, "again.xml")));
+            Assert.NotEmpty(progress);
         }
 
         [Fact]
