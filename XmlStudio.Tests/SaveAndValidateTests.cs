@@ -64,7 +64,7 @@ namespace XmlStudio.Tests
 
             Assert.False(model.Modified);
             Assert.False(model.CanUndo);
-            Assert.Equal(Big(12000).Replace("<i n=\"1\" />", "<i n=\"1\" m=\"1\" />"), string.Concat(File.ReadAllLines(target).Skip(1).Select(l => l.Trim())).Replace("><", "><"));
+            Assert.Equal(Big(12000).Replace("<i n=\"1\" />", "<i n=\"1\" m=\"1\" />"), string.Concat(File.ReadAllLines(target).Skip(1).Select(l => l.Trim())));
 
             done.Reset();
             Assert.Throws<InvalidOperationException>(() => controller.RemoveNode(root.ChildNodes[1], true));
