@@ -342,6 +342,28 @@ namespace XmlStudio.Tests
         }
 
         [Fact]
+        public void RefusedMovesLeaveTheDocumentAsItWas()
+        {
+            BigXmlNode x = Child(0);
+            Assert.Throws<ArgumentException>(() => controller.MoveSubtree(x, x.ChildNodes[0], InsertMode.Last, null));
+            Assert.Same(root, x.Parent);
+            Assert.Same(x, Child(0));
+            Assert.Equal(Sample, Raw());
+
+            controller.CollapseNode(root);
+            controller.ExpandNode(root, "2,3");
+            string partial = Raw();
+            Assert.Throws<InvalidOperationException>(() => controller.ChangeNodeOrder(Child(2), null));
+            Assert.Throws<InvalidOperationException>(() => controller.MoveSubtree(Child(2), Child(1), InsertMode.Last, null));
+
+            Assert.Equal(partial, Raw());
+            Assert.False(model.CanUndo);
+            string target = Path.Combine(files.Folder, "refused.xml");
+            model.Save(target, false);
+            Assert.Equal(Sample, string.Concat(File.ReadAllLines(target).Skip(1).Select(l => l.Trim())));
+        }
+
+        [Fact]
         public void UndoneRootRemovalKeepsItsNodesSelectable()
         {
             controller.RemoveNode(root, true);

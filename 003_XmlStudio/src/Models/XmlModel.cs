@@ -811,6 +811,10 @@ namespace XmlStudio.Models
 
         public void ChangeNodeOrder(BigXmlNode nodeToMove, BigXmlNode previousSibling)
         {
+            if (nodeToMove.Parent?.NodeState == ExpandState.PartiallyExpanded)
+            {
+                throw new InvalidOperationException("Cannot change the order of child nodes of nodes that are not fully expanded.");
+            }
             BigXmlNodeInternal nodeInternal = CheckNode(nodeToMove);
 
             BigXmlNodeInternal previousSiblingInternal = CheckNode(previousSibling);
@@ -867,6 +871,10 @@ namespace XmlStudio.Models
         }
         public void MoveSubtree(BigXmlNode subtreeToMove, BigXmlNode newParent, InsertMode insertMode, BigXmlNode referenceNode)
         {
+            if (subtreeToMove.Parent?.NodeState == ExpandState.PartiallyExpanded)
+            {
+                throw new InvalidOperationException("Cannot move child nodes of nodes that are not fully expanded.");
+            }
             BigXmlNodeInternal subtree = CheckNode(subtreeToMove);
             BigXmlNodeInternal parent = CheckNode(newParent);
             BigXmlNodeInternal reference = CheckNode(referenceNode);

@@ -1,4 +1,5 @@
 namespace XmlStudio.Models.Actions {
+	using System;
 	using System.Diagnostics.CodeAnalysis;
 	using XmlStudio.DataLayer;
 	using XmlStudio.Enums;
@@ -42,27 +43,34 @@ namespace XmlStudio.Models.Actions {
 			// XmlNode out of its old parent themselves.
 			this.subtreeToMoveParent.ChildNodes.Remove(this.subtreeToMove);
 
-			switch (this.insertMode) {
-				case InsertMode.First:
-					this.newParent.ChildNodes.Insert(0, this.subtreeToMove);
-					this.newParent.XmlNode.InsertBefore(this.subtreeToMove.XmlNode, this.newParent.XmlNode.FirstChild);
-					break;
-				case InsertMode.After:
-					// Within one parent, the removal above has already shifted indexes, so IndexOf
-					// here sees the list without the moved node.
-					this.newParent.ChildNodes.Insert(this.newParent.ChildNodes.IndexOf(this.referenceNode) + 1, this.subtreeToMove);
-					this.newParent.XmlNode.InsertAfter(this.subtreeToMove.XmlNode, this.referenceNode.XmlNode);
-					break;
-				case InsertMode.Before:
-					// The reference must be a wrapper child of the new parent. Otherwise IndexOf
-					// gives -1 and Insert throws.
-					this.newParent.ChildNodes.Insert(this.newParent.ChildNodes.IndexOf(this.referenceNode), this.subtreeToMove);
-					this.newParent.XmlNode.InsertBefore(this.subtreeToMove.XmlNode, this.referenceNode.XmlNode);
-					break;
-				case InsertMode.Last:
-					this.newParent.ChildNodes.Add(this.subtreeToMove);
-					this.newParent.XmlNode.AppendChild(this.subtreeToMove.XmlNode);
-					break;
+			try {
+				switch (this.insertMode) {
+					case InsertMode.First:
+						this.newParent.ChildNodes.Insert(0, this.subtreeToMove);
+						this.newParent.XmlNode.InsertBefore(this.subtreeToMove.XmlNode, this.newParent.XmlNode.FirstChild);
+						break;
+					case InsertMode.After:
+						// Within one parent, the removal above has already shifted indexes, so IndexOf
+						// here sees the list without the moved node.
+						this.newParent.ChildNodes.Insert(this.newParent.ChildNodes.IndexOf(this.referenceNode) + 1, this.subtreeToMove);
+						this.newParent.XmlNode.InsertAfter(this.subtreeToMove.XmlNode, this.referenceNode.XmlNode);
+						break;
+					case InsertMode.Before:
+						// The reference must be a wrapper child of the new parent. Otherwise IndexOf
+						// gives -1 and Insert throws.
+						this.newParent.ChildNodes.Insert(this.newParent.ChildNodes.IndexOf(this.referenceNode), this.subtreeToMove);
+						this.newParent.XmlNode.InsertBefore(this.subtreeToMove.XmlNode, this.referenceNode.XmlNode);
+						break;
+					case InsertMode.Last:
+						this.newParent.ChildNodes.Add(this.subtreeToMove);
+						this.newParent.XmlNode.AppendChild(this.subtreeToMove.XmlNode);
+						break;
+				}
+			} catch (Exception) {
+				// The DOM refuses an insert (into the node's own subtree, say) before changing
+				// anything; undoing the wrapper changes made above restores the old position.
+				this.UnExecuteCore();
+				throw;
 			}
 
 			// Both parents are recomputed: removal shifts siblings in the old one, and insertion
