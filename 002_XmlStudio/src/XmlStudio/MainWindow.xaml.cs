@@ -46,6 +46,9 @@ namespace XmlStudio
         public MainWindow(App application, ApplicationMode mode)
         {
             InitializeComponent();
+			// Attached here, not in XAML: setting the slider's range raises ValueChanged before
+			// svCanvas exists.
+			zoomSlider.ValueChanged += zoomSlider_ValueChanged;
 			Logger.Writer.Write("Starting XmlStudio.", "MainWindow", 10, 1, TraceEventType.Information);
             this.application = application;
             // The window is registered with the application on creation and removed again in
@@ -86,6 +89,7 @@ namespace XmlStudio
         public MainWindow(App application, string path, ApplicationMode mode)
         {
             InitializeComponent();
+			zoomSlider.ValueChanged += zoomSlider_ValueChanged;
 			Logger.Writer.Write("Starting XmlStudio.", "MainWindow", 10, 1, TraceEventType.Information);
             this.application = application;
             this.application.AddWindow(this);

@@ -17,6 +17,7 @@ using XmlStudio.GraphSharp;
 using XmlStudio.Interfaces;
 using XmlStudio.Models.Events;
 using XmlStudio.Settings;
+using XmlStudio.Utilities;
 using XmlStudio.ViewModel.Node;
 
 namespace XmlStudio.ViewModel
@@ -168,6 +169,13 @@ namespace XmlStudio.ViewModel
         /// </summary>
         public void SaveXmlElement(XmlElementViewModel element)
         {
+            // Read before the rename, whose NodeUpdated refreshes the vertex from the model.
+            var attributes = element.Attributes.ToDictionary<IBigXmlAttribute, string>(x => x.Name);
+            if (!CheckNames(element.Prefix, element.LocalName, element.NamespaceURI, attributes.Values.ToArray()))
+            {
+                element.Refresh();
+                return;
+            }
             using (model.BeginTransaction())
             {
                 BigXmlNode node = element.Node;
@@ -175,8 +183,22 @@ namespace XmlStudio.ViewModel
                 {
                     controller.RenameElement(node, element.LocalName, element.NamespaceURI, element.Prefix);
                 }
-                controller.UpdateAttributes(node, element.Attributes.ToDictionary<IBigXmlAttribute, string>(x => x.Name));
+                controller.UpdateAttributes(node, attributes);
             }
+        }
+
+        /// <summary>
+        /// Runs the XmlChecker checks over a name, namespace and attributes the user typed. The first
+        /// message is shown to the user, and false tells the caller to change nothing.
+        /// </summary>
+        private bool CheckNames(string prefix, string localName, string namespaceUri, params IBigXmlAttribute[] attributes)
+        {
+            string message = new[] { XmlChecker.CheckElementPrefix(prefix), XmlChecker.CheckElementName(localName), XmlChecker.CheckElementNamespaceUri(namespaceUri) }
+                .Concat(attributes.SelectMany(a => new[] { XmlChecker.CheckAttributeName(a.LocalName), XmlChecker.CheckAttributeValue(a.Value) }))
+                .FirstOrDefault(m => m.Length > 0);
+            if (message != null)
+                MessageBox.Show(Owner, message, "Invalid name", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+            return message == null;
         }
 
         /// <summary>
@@ -234,7 +256,7 @@ namespace XmlStudio.ViewModel
         private void RegisterCommands()
         {
             Register(RelayoutCommand, param => true, param => Layout.Relayout());
-            Register(ApplicationCommands.New, param => true, param => new MainWindow(application, ApplicationMode.Xml).Show());
+            Register(ApplicationCommands.New, param => true, param => new MainWindow(application, param is ApplicationMode ? (ApplicationMode)param : ApplicationMode.Xml).Show());
             Register(ApplicationCommands.Open, param => true, param => Open());
             Register(ExitCommand, param => true, param => Application.Current.Shutdown());
             Register(ExpandNodeCommand, param => Node(param) != null && Node(param).NodeState != ExpandState.Expanded, param => ExpandNode(Node(param)));
@@ -417,7 +439,8 @@ namespace XmlStudio.ViewModel
             if (values != null)
             {
                 string[] name = SplitName(values[0]);
-                controller.AddChildElement(parent, name[0], NullIfEmpty(values[1]), name[1], new Dictionary<string, IBigXmlAttribute>(), InsertMode.Last, null);
+                if (CheckNames(name[0], name[1], values[1]))
+                    controller.AddChildElement(parent, name[0], NullIfEmpty(values[1]), name[1], new Dictionary<string, IBigXmlAttribute>(), InsertMode.Last, null);
             }
         }
 
@@ -436,6 +459,8 @@ namespace XmlStudio.ViewModel
             if (values != null)
             {
                 string[] name = SplitName(values[0]);
+                if (!CheckNames(name[0], name[1], values[1]))
+                    return;
                 if (string.IsNullOrEmpty(values[1]))
                     controller.CreateRootElement(values[0]);
                 else

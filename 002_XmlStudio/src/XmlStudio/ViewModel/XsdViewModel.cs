@@ -65,7 +65,16 @@ namespace XmlStudio.ViewModel
 
         private void CheckXsd(object param)
         {
-            controller.CheckXsd();
+            try
+            {
+                controller.CheckXsd();
+            }
+            catch (Exception ex)
+            {
+                var rethrow = ExceptionPolicy.HandleException(ex, DefaultExceptionPolicy);
+                if (rethrow)
+                    throw;
+            }
         }
 
         private bool CanEditXsdElement(object param)
