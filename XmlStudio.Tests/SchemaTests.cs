@@ -209,6 +209,9 @@ namespace XmlStudio.Tests
             var facets = restriction.Items.OfType<XsdStructureGroup>().Single().Items.Select(i => i.ElementType).ToList();
             Assert.Equal(12, facets.Distinct().Count());
             Assert.Contains(XsdElement.MaxInclusive, facets);
+            Assert.Single(new HashSet<XsdStructureItem> { restriction, XsdStructure.GetContent(XsdElement.Restriction, XsdElement.SimpleType).OfType<XsdStructureGroup>().Single() });
+            var simpleContent = XsdStructure.GetContent(XsdElement.Restriction, XsdElement.SimpleContent).OfType<XsdStructureGroup>().First();
+            Assert.Contains(XsdElement.MaxInclusive, simpleContent.Items.OfType<XsdStructureGroup>().Single().Items.Select(i => i.ElementType));
             Assert.Null(XsdStructure.GetContent(XsdElement.Restriction, XsdElement.Element));
 
             var complexType = XsdStructure.GetContent(XsdElement.ComplexType).OfType<XsdStructureGroup>().Single();

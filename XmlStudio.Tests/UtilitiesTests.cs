@@ -104,12 +104,14 @@ namespace XmlStudio.Tests
         {
             Assert.Equal(string.Empty, XmlChecker.CheckElementName("a.b-c"));
             Assert.NotEmpty(XmlChecker.CheckElementName("1a"));
+            Assert.NotEmpty(XmlChecker.CheckElementName(""));
             Assert.Equal(string.Empty, XmlChecker.CheckElementPrefix("p"));
             Assert.NotEmpty(XmlChecker.CheckElementPrefix("p q"));
             Assert.Equal(string.Empty, XmlChecker.CheckElementNamespaceUri(""));
             Assert.Equal(string.Empty, XmlChecker.CheckElementNamespaceUri("urn:x"));
             Assert.Equal(string.Empty, XmlChecker.CheckAttributeName("a"));
             Assert.NotEmpty(XmlChecker.CheckAttributeName("a b"));
+            Assert.NotEmpty(XmlChecker.CheckAttributeName(""));
             Assert.Equal(string.Empty, XmlChecker.CheckAttributeValue("<&\""));
         }
     }

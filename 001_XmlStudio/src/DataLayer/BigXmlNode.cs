@@ -259,8 +259,9 @@ namespace XmlStudio.DataLayer
         {
             BigXmlNode next = null;
             int childIndex = childNodes.IndexOf(child);
-            // The returned sibling may be a null slot for a child that is not loaded.
-            if (childIndex + 1 < childNodes.Count)
+            // A child that is not in the list gives -1 here, so the result is null. The returned
+            // sibling may be a null slot for a child that is not loaded.
+            if (childIndex >= 0 && childIndex + 1 < childNodes.Count)
                 next = childNodes[childIndex + 1];
 
             return next;

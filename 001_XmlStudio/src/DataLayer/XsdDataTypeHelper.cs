@@ -142,9 +142,9 @@ namespace XmlStudio.DataLayer
         /// <param name="type">Friendly representation of Xml Schema type.</param>
         /// <returns>Xml Schema data type.</returns>
         public static XsdBuiltInDataType? GetTypeFromString(string type) {
-            // Matching is case-insensitive, so "DATETIME" and "dateTime" both give DateTime; a
-            // null argument throws before the switch.
-            switch (type.ToLower())
+            // Matching is case-insensitive in any culture, so "DATETIME" and "dateTime" both give
+            // DateTime; a null argument throws before the switch.
+            switch (type.ToLowerInvariant())
             {
                 case "anyuri":
                     return XsdBuiltInDataType.AnyUri;

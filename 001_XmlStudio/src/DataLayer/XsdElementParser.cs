@@ -13,13 +13,12 @@ namespace XmlStudio.DataLayer
     {
         /// <summary>
         /// Matching ignores case, because the name is lowered first: "complexType", "COMPLEXTYPE"
-        /// and "complextype" all give ComplexType. A null name throws on ToLower.
+        /// and "complextype" all give ComplexType. A null name throws on ToLowerInvariant.
         /// </summary>
         public static XsdElement GetElementType(string name)
         {
-            // The lowering uses the current culture, since ToLower is called without a culture
-            // argument.
-            name = name.ToLower();
+            // The lowering ignores the current culture, so an I stays an i under any language.
+            name = name.ToLowerInvariant();
             switch (name)
             {
                 case "all": return XsdElement.All;

@@ -60,14 +60,14 @@ namespace XmlStudio.DataLayer
                 this.Items.SequenceEqual(target.Items));
         }
         /// <summary>
-        /// Items hashes by reference while Equals compares contents, so two equal groups may hash
-        /// differently.
+        /// Items hash by their contents in order, as Equals compares them, so equal groups hash
+        /// alike.
         /// </summary>
         public override int GetHashCode() {
             return this.ElementType.GetHashCode() ^
                 this.Multiplicity.GetHashCode() ^
                 this.Operator.GetHashCode() ^
-                this.Items.GetHashCode();
+                this.Items.Aggregate(0, (hash, item) => hash * 31 + item.GetHashCode());
         }
     } // class
 } // namespace

@@ -1,3 +1,4 @@
+using System;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -12,6 +13,8 @@ namespace XmlStudio.Utilities {
 				var ele = new XElement(elementName);
 				return string.Empty;
 			} catch (XmlException ex) {
+				return ex.Message;
+			} catch (ArgumentException ex) { // an empty name
 				return ex.Message;
 			}
 		}
@@ -48,17 +51,20 @@ namespace XmlStudio.Utilities {
 				return string.Empty;
 			} catch (XmlException ex) {
 				return ex.Message;
+			} catch (ArgumentException ex) { // an empty name
+				return ex.Message;
 			}
 		}
 		/// <summary>
-		/// Only an XmlException counts as invalid here; any other exception propagates to the
-		/// caller.
+		/// Setting the value checks no characters, so they are verified as well; only an
+		/// XmlException counts as invalid here.
 		/// </summary>
 		public static string CheckAttributeValue(string attributeValue) {
 			try {
 				var xd = new XmlDocument();
 				XmlAttribute test = xd.CreateAttribute("attribute");
 				test.Value = attributeValue;
+				XmlConvert.VerifyXmlChars(test.Value);
 				return string.Empty;
 			} catch (XmlException ex) {
 				return ex.Message;
