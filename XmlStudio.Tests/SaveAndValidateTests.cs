@@ -80,6 +80,14 @@ namespace XmlStudio.Tests
             controller.ValidateDtd();
             Assert.Equal(File.ReadAllText(target), File.ReadAllText(Path.Combine(files.Folder, "again.xml")));
             Assert.NotEmpty(progress);
+
+            // A save that fails on the worker leaves the edit unsaved and undoable.
+            controller.AddAttribute(root, "f", "1");
+            done.Reset();
+            controller.Save(Path.Combine(files.Folder, "missing", "x.xml"));
+            Wait(done);
+            Assert.True(model.Modified);
+            Assert.True(model.CanUndo);
         }
 
         [Fact]

@@ -34,6 +34,10 @@ namespace XmlStudio.Tests
                 Assert.Equal("doc.xml", model.DocumentName);
                 Assert.Equal(9, model.TotalNodeCount);
                 Assert.Equal("<root a=\"1\" />", controller.GetRawXml());
+
+                var reader = new BigXmlReader(model.Path);
+                reader.GetRootElement();
+                Assert.Equal(new[] { 1 }, reader.GetRootElement().Address);
             }
         }
 

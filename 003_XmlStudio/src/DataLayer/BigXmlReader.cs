@@ -182,6 +182,7 @@ namespace XmlStudio.DataLayer
                 this.TotalNodeCount = this.CountNodes();
 
                 this.Open();
+                this.ResetAddress();
 
                 BigXmlNodeInternal rootNode = null;
                 while (this.reader.Read())
@@ -373,20 +374,26 @@ namespace XmlStudio.DataLayer
             this.Open();
 
             int count = 0;
-            while (this.reader.Read())
+            try
             {
-                switch (this.reader.NodeType)
+                while (this.reader.Read())
                 {
-                    case XmlNodeType.Element:
-                        count++;
-                        break;
-                    case XmlNodeType.Text:
-                        count++;
-                        break;
+                    switch (this.reader.NodeType)
+                    {
+                        case XmlNodeType.Element:
+                            count++;
+                            break;
+                        case XmlNodeType.Text:
+                            count++;
+                            break;
+                    }
                 }
             }
+            finally
+            {
+                this.Close();
+            }
 
-            this.Close();
             return count;
         }
 

@@ -336,8 +336,8 @@ namespace XmlStudio.Models
                 if (async)
                 {
                     // Path is updated before the worker starts. Clearing undo, Saved and the
-                    // Modified reset happen right away here, and DoWork repeats them on the worker
-                    // thread after SaveCore returns. SaveCompleted comes from RunWorkerCompleted.
+                    // Modified reset happen in DoWork on the worker thread, only after SaveCore
+                    // returns. SaveCompleted comes from RunWorkerCompleted.
                     OnSaving(EventArgs.Empty);
                     Path = fileName;
                     saveBackgroundWorker = new BackgroundWorker() { WorkerSupportsCancellation = true, WorkerReportsProgress = true};
@@ -345,9 +345,6 @@ namespace XmlStudio.Models
                     saveBackgroundWorker.ProgressChanged += saveBackgroundWorker_ProgressChanged;
                     saveBackgroundWorker.RunWorkerCompleted += saveBackgroundWorker_RunWorkerCompleted;
                     saveBackgroundWorker.RunWorkerAsync(new SaveSettings() { FileName = fileName, UpdateAddress = true});
-                    actionManager.Clear();
-                    OnSaved(EventArgs.Empty);
-                    SetModified(false);
                 }
                 else
                 {
@@ -436,6 +433,11 @@ namespace XmlStudio.Models
             }
             catch (Exception)
             {
+                // Closed first, since an open file cannot be deleted.
+                if (xmlWriter != null)
+                    xmlWriter.Close();
+                if (fileStream != null)
+                    fileStream.Close();
                 File.Delete(tempFileName);
                 throw;
             }

@@ -45,9 +45,9 @@ namespace XmlStudio.Models {
         /// </summary>
         public void CheckXsd() {
             var mem = GetRawXml();
-            // The in-memory text is turned into bytes with the system default code page, so
-            // characters outside that code page do not come through unchanged.
-            using (var ms = new System.IO.MemoryStream(Encoding.Default.GetBytes(mem))) {
+            // The in-memory text has no declaration, so it is turned into the UTF-8 bytes the
+            // reader expects by default.
+            using (var ms = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(mem))) {
                 System.Xml.Schema.XmlSchema.Read(System.Xml.XmlReader.Create(ms), ValidationCallBack);
             }
         }
