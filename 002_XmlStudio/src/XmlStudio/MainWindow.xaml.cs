@@ -394,12 +394,12 @@ namespace XmlStudio
 						exportArea.UpdateLayout();
 						// FileMode.Create overwrites an existing file at the chosen path. The
 						// document is closed before the package it was opened on.
-						Package package = Package.Open(path, FileMode.Create);
-						XpsDocument doc = new XpsDocument(package);
-						XpsDocumentWriter xw = XpsDocument.CreateXpsDocumentWriter(doc);
-						xw.Write(exportArea);
-						doc.Close();
-						package.Close();
+						using (Package package = Package.Open(path, FileMode.Create))
+						using (XpsDocument doc = new XpsDocument(package))
+						{
+							XpsDocumentWriter xw = XpsDocument.CreateXpsDocumentWriter(doc);
+							xw.Write(exportArea);
+						}
 						exportArea.UpdateLayout();
 					}
 				}

@@ -123,8 +123,9 @@ namespace XmlStudio.Controls
         }
 
         /// <summary>
-        /// Starting at MaxValue then taking Min keeps the logic ready for several items; a NaN
-        /// position counts as 0, which forbids outward drags past the origin.
+        /// Starting at MaxValue then taking Min keeps the logic ready for several items. X and Y are
+        /// the centre, so the edges lie half the size before them; a NaN position counts as 0,
+        /// which forbids outward drags past the origin.
         /// </summary>
         private static void CalculateDragLimits(VertexControl selectedItem, out double minLeft, out double minTop, out double minDeltaHorizontal,
             out double minDeltaVertical)
@@ -138,9 +139,9 @@ namespace XmlStudio.Controls
 
             var ry = GetY(selectedItem);
 
-            minLeft = double.IsNaN(rx) ? 0 : Math.Min(rx, minLeft);
+            minLeft = double.IsNaN(rx) ? 0 : Math.Min(rx - selectedItem.ActualWidth / 2, minLeft);
 
-            minTop = double.IsNaN(ry) ? 0 : Math.Min(ry, minTop);
+            minTop = double.IsNaN(ry) ? 0 : Math.Min(ry - selectedItem.ActualHeight / 2, minTop);
 
             minDeltaVertical = Math.Min(minDeltaVertical, selectedItem.ActualHeight - selectedItem.MinHeight);
             minDeltaHorizontal = Math.Min(minDeltaHorizontal, selectedItem.ActualWidth - selectedItem.MinWidth);

@@ -219,7 +219,8 @@ namespace XmlStudio.Dialogs
         {
             if (IsValueComboBoxVisible)
             {
-                return this.localValuesComboBox.SelectedValue.ToString();
+                // An empty candidate list leaves nothing selected, which gives an empty value.
+                return (this.localValuesComboBox.SelectedValue ?? String.Empty).ToString();
             }
             else if (IsValueListBoxVisible)
             {

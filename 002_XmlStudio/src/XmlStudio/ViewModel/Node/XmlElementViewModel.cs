@@ -101,9 +101,10 @@ namespace XmlStudio.ViewModel.Node {
         public XmlAttributeCollectionViewModel Attributes {
             get { return this.attributes; }
             set {
-
-
+                // The edit handler moves to the new collection, so its changes still count.
+                this.attributes.CollectionChanged -= this.Attributes_CollectionChanged;
                 this.attributes = value;
+                this.attributes.CollectionChanged += this.Attributes_CollectionChanged;
                 this.OnPropertyChanged("Attributes");
             }
         }
