@@ -170,7 +170,7 @@ namespace XmlStudio.Controllers
             }
 
             // proceed the normal way
-            ((IXmlModel)this.xsdModel).Open(path);
+            this.xsdModel.Open(path);
             this.GetRootElement();
 
             return false;

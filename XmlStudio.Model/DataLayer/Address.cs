@@ -31,13 +31,12 @@ namespace XmlStudio.DataLayer
         public override string ToString()
         {
             Contract.Ensures(Contract.Result<string>() != null);
-            string r = new string(
+            return new string(
                 Enumerable.Range(0, Count)
                     .Select(i => this[i] + " ")
                     .SelectMany(x => x)
                     .ToArray()
             );
-            return r;
         }
     }
 }

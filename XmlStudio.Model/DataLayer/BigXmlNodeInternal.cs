@@ -111,9 +111,9 @@ namespace XmlStudio.DataLayer
             {
                 // Progress is reported once every 5000 nodes. For example, NodeCount 10000 with
                 // Total 40000 reports 25.
-                if (NodeCount % 5000 == 0)
+                if (NodeCount % BigXmlReader.NodeStep == 0)
                 {
-                    double i = (double)NodeCount / (double)Total * 100;
+                    double i = (double)NodeCount / Total * 100;
                     report.ReportProgress((int)i);
                     Thread.Sleep(5);
                 }
@@ -159,10 +159,6 @@ namespace XmlStudio.DataLayer
                         }
                         else if (this.NodeState == Enums.ExpandState.PartiallyExpanded)
                         {
-                            var currentlyExpanded = this.ExpandedRange;
-                            var notExpanded = Enumerable.Range(1, this.TotalChildCount)
-                                .Except(currentlyExpanded);
-
                             // Reader positions refer to the source file, so the original address
                             // is preferred when there is one.
                             var address = this.Address;

@@ -135,7 +135,7 @@ namespace XmlStudio.Interfaces {
         /// <summary>
         /// The node is placed after previousSibling among its siblings.
         /// </summary>
-        void ChangeNodeOrder(BigXmlNode nodoToMove, BigXmlNode previousSibling);
+        void ChangeNodeOrder(BigXmlNode nodeToMove, BigXmlNode previousSibling);
 
         void ModifyTextNode(BigXmlNode node, string text);
 

@@ -1401,7 +1401,7 @@ namespace XmlStudio.Models
                         if (child != null)
                         {
                             AddNode(child.XmlNode, child);
-                            node.XmlNode.AppendChild(((BigXmlNodeInternal)child).XmlNode);
+                            node.XmlNode.AppendChild(child.XmlNode);
                             child.SetParent(node);
                             // Children just read from the file start out unmodified.
                             child.SetModified(false);

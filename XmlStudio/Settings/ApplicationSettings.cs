@@ -28,7 +28,7 @@ namespace XmlStudio.Settings
     /// Every new instance starts out holding the same static brush objects.
     /// </summary>
     private Brush vertexDefaultFillBrush = vertexDefaultFillBrushResource ?? vertexDefaultFillBrushDefault;
-    private Brush vertexDefaultStrokeColor = vertexDefaultStrokeBrushResource ?? vertexDefaultStrokeBrushDefault;
+    private Brush vertexDefaultStrokeBrush = vertexDefaultStrokeBrushResource ?? vertexDefaultStrokeBrushDefault;
     private Brush highlightedVertexBackgroundBrush = highlightedVertexBackgroundBrushResource ?? highlightedVertexBackgroundBrushDefault;
     private Brush highlightedVertexBorderBrush = highlightedVertexBorderBrushResource ?? highlightedVertexBorderBrushDefault;
     private Brush highlightedVertexForegroundBrush = highlightedVertexForegroundBrushResource ?? highlightedVertexForegroundBrushDefault;
@@ -57,32 +57,32 @@ namespace XmlStudio.Settings
     /// the hard-coded default applies. A resource that is not a Brush also gives null, because of
     /// the `as` cast.
     /// </summary>
-    private static Brush vertexDefaultFillBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "VertexDefaultFillBrush") as Brush : (Brush) null;
-    private static Brush vertexDefaultFillBrushDefault = (Brush) new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFE3E3E3"));
-    private static Brush vertexDefaultStrokeBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "VertexDefaultStrokeBrush") as Brush : (Brush) null;
-    private static Brush vertexDefaultStrokeBrushDefault = (Brush) new SolidColorBrush(Colors.Black);
-    private static Brush highlightedVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "HighlightedVertexBackgroundBrush") as Brush : (Brush) null;
-    private static Brush highlightedVertexBackgroundBrushDefault = (Brush) new SolidColorBrush(SystemColors.HighlightColor);
-    private static Brush highlightedVertexBorderBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "HighlightedVertexBorderBrush") as Brush : (Brush) null;
-    private static Brush highlightedVertexBorderBrushDefault = (Brush) new SolidColorBrush(Colors.Transparent);
-    private static Brush highlightedVertexForegroundBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "HighlightedVertexForegroundBrush") as Brush : (Brush) null;
-    private static Brush highlightedVertexForegroundBrushDefault = (Brush) new SolidColorBrush(SystemColors.ControlLightLightColor);
-    private static Brush selectedVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "SelectedVertexBackgroundBrush") as Brush : (Brush) null;
-    private static Brush selectedVertexBackgroundBrushDefault = (Brush) new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFC7D7FF"));
-    private static Brush semiHighlightedSourceVertexBorderBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "SemiHighlightedSourceVertexBorderBrush") as Brush : (Brush) null;
-    private static Brush semiHighlightedSourceVertexBorderBrushDefault = (Brush) new SolidColorBrush(Colors.Transparent);
-    private static Brush semiHighlightedSourceVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "SemiHighlightedSourceVertexBackgroundBrush") as Brush : (Brush) null;
-    private static Brush semiHighlightedSourceVertexBackgroundBrushDefault = (Brush) new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FF1DBA00"));
-    private static Brush semiHighlightedTargetVertexBorderBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "SemiHighlightedTargetVertexBorderBrush") as Brush : (Brush) null;
-    private static Brush semiHighlightedTargetVertexBorderBrushDefault = (Brush) new SolidColorBrush(Colors.Transparent);
-    private static Brush semiHighlightedTargetVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "SemiHighlightedTargetVertexBackgroundBrush") as Brush : (Brush) null;
-    private static Brush semiHighlightedTargetVertexBackgroundBrushDefault = (Brush) new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFD6A51C"));
-    private static Brush highlightedEdgeBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "HighlightedEdgeBrush") as Brush : (Brush) null;
-    private static Brush highlightedEdgeBrushDefault = (Brush) new SolidColorBrush(SystemColors.HighlightColor);
-    private static Brush semiHighlightedInEdgeBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "SemiHighlightedInEdgeBrush") as Brush : (Brush) null;
-    private static Brush semiHighlightedInEdgeBrushDefault = (Brush) new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FF1DBA00"));
-    private static Brush semiHighlightedOutEdgeBrushResource = Application.Current != null ? Application.Current.TryFindResource((object) "SemiHighlightedOutEdgeBrush") as Brush : (Brush) null;
-    private static Brush semiHighlightedOutEdgeBrushDefault = (Brush) new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFD6A51C"));
+    private static Brush vertexDefaultFillBrushResource = Application.Current != null ? Application.Current.TryFindResource("VertexDefaultFillBrush") as Brush : null;
+    private static Brush vertexDefaultFillBrushDefault = new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFE3E3E3"));
+    private static Brush vertexDefaultStrokeBrushResource = Application.Current != null ? Application.Current.TryFindResource("VertexDefaultStrokeBrush") as Brush : null;
+    private static Brush vertexDefaultStrokeBrushDefault = new SolidColorBrush(Colors.Black);
+    private static Brush highlightedVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource("HighlightedVertexBackgroundBrush") as Brush : null;
+    private static Brush highlightedVertexBackgroundBrushDefault = new SolidColorBrush(SystemColors.HighlightColor);
+    private static Brush highlightedVertexBorderBrushResource = Application.Current != null ? Application.Current.TryFindResource("HighlightedVertexBorderBrush") as Brush : null;
+    private static Brush highlightedVertexBorderBrushDefault = new SolidColorBrush(Colors.Transparent);
+    private static Brush highlightedVertexForegroundBrushResource = Application.Current != null ? Application.Current.TryFindResource("HighlightedVertexForegroundBrush") as Brush : null;
+    private static Brush highlightedVertexForegroundBrushDefault = new SolidColorBrush(SystemColors.ControlLightLightColor);
+    private static Brush selectedVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource("SelectedVertexBackgroundBrush") as Brush : null;
+    private static Brush selectedVertexBackgroundBrushDefault = new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFC7D7FF"));
+    private static Brush semiHighlightedSourceVertexBorderBrushResource = Application.Current != null ? Application.Current.TryFindResource("SemiHighlightedSourceVertexBorderBrush") as Brush : null;
+    private static Brush semiHighlightedSourceVertexBorderBrushDefault = new SolidColorBrush(Colors.Transparent);
+    private static Brush semiHighlightedSourceVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource("SemiHighlightedSourceVertexBackgroundBrush") as Brush : null;
+    private static Brush semiHighlightedSourceVertexBackgroundBrushDefault = new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FF1DBA00"));
+    private static Brush semiHighlightedTargetVertexBorderBrushResource = Application.Current != null ? Application.Current.TryFindResource("SemiHighlightedTargetVertexBorderBrush") as Brush : null;
+    private static Brush semiHighlightedTargetVertexBorderBrushDefault = new SolidColorBrush(Colors.Transparent);
+    private static Brush semiHighlightedTargetVertexBackgroundBrushResource = Application.Current != null ? Application.Current.TryFindResource("SemiHighlightedTargetVertexBackgroundBrush") as Brush : null;
+    private static Brush semiHighlightedTargetVertexBackgroundBrushDefault = new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFD6A51C"));
+    private static Brush highlightedEdgeBrushResource = Application.Current != null ? Application.Current.TryFindResource("HighlightedEdgeBrush") as Brush : null;
+    private static Brush highlightedEdgeBrushDefault = new SolidColorBrush(SystemColors.HighlightColor);
+    private static Brush semiHighlightedInEdgeBrushResource = Application.Current != null ? Application.Current.TryFindResource("SemiHighlightedInEdgeBrush") as Brush : null;
+    private static Brush semiHighlightedInEdgeBrushDefault = new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FF1DBA00"));
+    private static Brush semiHighlightedOutEdgeBrushResource = Application.Current != null ? Application.Current.TryFindResource("SemiHighlightedOutEdgeBrush") as Brush : null;
+    private static Brush semiHighlightedOutEdgeBrushDefault = new SolidColorBrush((Color) ColorConverter.ConvertFromString("#FFD6A51C"));
 
     public LayoutAlgorithm DefaultLayoutAlgorithmType
     {
@@ -112,14 +112,14 @@ namespace XmlStudio.Settings
     {
       get
       {
-        return this.vertexDefaultStrokeColor;
+        return this.vertexDefaultStrokeBrush;
       }
       set
       {
         // Brush does not overload ==, so this compares references, not colours.
-        if (this.vertexDefaultStrokeColor == value)
+        if (this.vertexDefaultStrokeBrush == value)
           return;
-        this.vertexDefaultStrokeColor = value;
+        this.vertexDefaultStrokeBrush = value;
       }
     }
 
@@ -285,30 +285,30 @@ namespace XmlStudio.Settings
     /// </summary>
     public void Save()
     {
-      IsolatedStorageFileStream storageFileStream = (IsolatedStorageFileStream) null;
+      IsolatedStorageFileStream storageFileStream = null;
       try
       {
-        IsolatedStorageFile store = IsolatedStorageFile.GetStore(IsolatedStorageScope.Assembly | IsolatedStorageScope.User, (Type) null, (Type) null);
+        IsolatedStorageFile store = IsolatedStorageFile.GetStore(IsolatedStorageScope.Assembly | IsolatedStorageScope.User, null, null);
         // FileMode.Create truncates an existing file, so a shorter document leaves no stale bytes
         // behind. If serialization then fails, the file is left empty or partial. On the next
         // Load, an empty file yields defaults and a partial one is logged and also yields
         // defaults.
         storageFileStream = new IsolatedStorageFileStream("XmlStudio.settings", FileMode.Create, store);
-        new XmlSerializer(typeof (ApplicationSettings)).Serialize((Stream) storageFileStream, (object) this);
+        new XmlSerializer(typeof (ApplicationSettings)).Serialize(storageFileStream, this);
       }
       catch (Exception ex)
       {
         // The policy decides whether the exception is rethrown. `throw;` keeps the original stack.
         // If the policy does not rethrow, the failure is swallowed and the caller cannot tell that
         // nothing was saved.
-        if (ExceptionPolicy.HandleException(ex, "UIPolicy"))
+        if (ExceptionPolicy.HandleException(ex, DefaultExceptionPolicy))
           throw;
       }
       finally
       {
         // Closing in finally releases the store file on both the success and the failure path.
         if (storageFileStream != null)
-          ((Stream) storageFileStream).Close();
+          storageFileStream.Close();
       }
     }
 
@@ -318,18 +318,18 @@ namespace XmlStudio.Settings
     /// </summary>
     public static ApplicationSettings Load()
     {
-      ApplicationSettings applicationSettings = (ApplicationSettings) null;
-      IsolatedStorageFileStream storageFileStream = (IsolatedStorageFileStream) null;
+      ApplicationSettings applicationSettings = null;
+      IsolatedStorageFileStream storageFileStream = null;
       try
       {
-        IsolatedStorageFile store = IsolatedStorageFile.GetStore(IsolatedStorageScope.Assembly | IsolatedStorageScope.User, (Type) null, (Type) null);
+        IsolatedStorageFile store = IsolatedStorageFile.GetStore(IsolatedStorageScope.Assembly | IsolatedStorageScope.User, null, null);
         // OpenOrCreate keeps the first run from throwing. It creates an empty file, which the
         // length check below turns into defaults.
         storageFileStream = new IsolatedStorageFileStream("XmlStudio.settings", FileMode.OpenOrCreate, store);
         // Deserializing a zero-length stream would throw, so an empty file is treated as "no saved
         // settings".
-        if (((Stream) storageFileStream).Length > 0L)
-          applicationSettings = (ApplicationSettings) new XmlSerializer(typeof (ApplicationSettings)).Deserialize((Stream) storageFileStream);
+        if (storageFileStream.Length > 0L)
+          applicationSettings = (ApplicationSettings) new XmlSerializer(typeof (ApplicationSettings)).Deserialize(storageFileStream);
         else
           applicationSettings = new ApplicationSettings();
       }
@@ -337,14 +337,14 @@ namespace XmlStudio.Settings
       {
         // Logged under the "Exceptions" category with priority 100, event id 0 and Error severity.
         // Load does not rethrow, so corrupt XML never stops startup.
-        Logger.Writer.Write((object) ex.ToString(), "Exceptions", 100, 0, TraceEventType.Error);
+        Logger.Writer.Write(ex.ToString(), "Exceptions", 100, 0, TraceEventType.Error);
         // The unreadable file stays on disk until the next Save replaces it.
         applicationSettings = new ApplicationSettings();
       }
       finally
       {
         if (storageFileStream != null)
-          ((Stream) storageFileStream).Close();
+          storageFileStream.Close();
       }
       return applicationSettings;
     }

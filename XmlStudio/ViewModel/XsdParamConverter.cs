@@ -24,7 +24,7 @@ namespace XmlStudio.ViewModel
             if ((string)parameter == "Edit")
                 return new EditXsdElementParam { Element = element, ElementType = elementType };
 
-            XsdElement? parentType = element.Node.Parent != null ? XsdElementParser.GetElementType(element.Node.Parent.LocalName) : (XsdElement?)null;
+            XsdElement? parentType = element.Node.Parent != null ? XsdElementParser.GetElementType(element.Node.Parent.LocalName) : null;
             var content = elementType == XsdElement.Restriction && parentType == null ? null : XsdStructure.GetContent(elementType, parentType);
             return ElementTypes(content ?? Enumerable.Empty<XsdStructureItem>())
                 .Where(t => t != XsdElement.AnyWellFormedXml).Distinct()

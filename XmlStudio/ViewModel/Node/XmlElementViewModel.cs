@@ -21,9 +21,8 @@ namespace XmlStudio.ViewModel.Node {
 
         public override String ToString() {
             string id = String.Format("Name: {0}", this.Name);
-            var id2 = id;
-            System.Diagnostics.Contracts.Contract.Ensures(id2 != null);
-            return id2;
+            System.Diagnostics.Contracts.Contract.Ensures(id != null);
+            return id;
         }
 
 
