@@ -270,8 +270,7 @@ namespace XmlStudio
 			Point relativeMousePosition = Mouse.GetPosition(this);
 			// PointToScreen converts window coordinates to screen coordinates, so the result can
 			// be compared with other screen positions such as popup placement.
-			Point desktopRelativeMousePosition = this.PointToScreen(relativeMousePosition);
-			return desktopRelativeMousePosition;
+			return this.PointToScreen(relativeMousePosition);
 		}
 
 		/// <summary>

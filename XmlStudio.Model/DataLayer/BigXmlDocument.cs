@@ -147,8 +147,7 @@ namespace XmlStudio.DataLayer {
 		[SuppressMessage("Microsoft.Naming", "CA1725:ParameterNamesShouldMatchBaseDeclaration", MessageId = "1#", Justification = "Explicit support of interface")]
 		public IEnumerable<BigXmlNodeInternal> GetChildNodes(int[] address, string range) {
 			// This overload uses the reader field directly and does not recreate it from the path.
-			IEnumerable<BigXmlNodeInternal> childs = this.reader.GetChildNodes(address, range);
-			return childs;
+			return this.reader.GetChildNodes(address, range);
 		}
 
 		/// <summary>
@@ -181,8 +180,7 @@ namespace XmlStudio.DataLayer {
 		/// </summary>
 		/// <returns>A <see cref="BigXmlNodeInternal"/></returns>
 		private BigXmlNodeInternal GetRootElement() {
-			var node = this.XmlReader.GetRootElement();
-			return node;
+			return this.XmlReader.GetRootElement();
 		}
 
 		#region Fields

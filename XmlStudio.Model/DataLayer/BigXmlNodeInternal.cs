@@ -115,7 +115,7 @@ namespace XmlStudio.DataLayer
                 {
                     double i = (double)NodeCount / Total * 100;
                     report.ReportProgress((int)i);
-                    Thread.Sleep(5);
+                    Thread.Sleep(BigXmlReader.Sleep);
                 }
             }
 

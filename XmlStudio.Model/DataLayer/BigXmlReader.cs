@@ -63,7 +63,7 @@ namespace XmlStudio.DataLayer
         /// <summary>
         /// Holds the total node count.
         /// </summary>
-        private int ci;
+        private int totalNodeCount;
 
         #endregion
 
@@ -136,8 +136,8 @@ namespace XmlStudio.DataLayer
         /// </summary>
         public int TotalNodeCount
         {
-            get { return ci; }
-            private set { ci = value; }
+            get { return totalNodeCount; }
+            private set { totalNodeCount = value; }
         }
 
         /// <summary>
@@ -865,9 +865,7 @@ namespace XmlStudio.DataLayer
                     node = this.XmlDocument.ReadNode(myreader);
                 }
 
-                var tempAddress = address.ToList();
-                BigXmlNodeInternal result = this.ParseXmlNode(node, tempAddress);
-                return result;
+                return this.ParseXmlNode(node, address.ToList());
             }
             finally
             {
@@ -1159,8 +1157,7 @@ namespace XmlStudio.DataLayer
         private BigXmlNodeInternal CreateTextNode(XmlReader reader)
         {
             var textNode = this.document.CreateTextNode(reader.Value);
-            var result = BigXmlNodeInternal.Create(textNode, this.currentAddress.ToArray(), this.currentAddress.ToArray());
-            return result;
+            return BigXmlNodeInternal.Create(textNode, this.currentAddress.ToArray(), this.currentAddress.ToArray());
         }
 
         private BigXmlNodeInternal CreateElement(XmlReader reader)
@@ -1186,8 +1183,7 @@ namespace XmlStudio.DataLayer
                 reader.MoveToElement();
             }
 
-            var result = BigXmlNodeInternal.Create(element, this.currentAddress.ToArray(), this.currentAddress.ToArray());
-            return result;
+            return BigXmlNodeInternal.Create(element, this.currentAddress.ToArray(), this.currentAddress.ToArray());
         }
 
         #endregion

@@ -132,8 +132,7 @@ namespace XmlStudio.DataLayer
         /// pairs.
         /// </summary>
         public static IEnumerable<Tuple<XsdBuiltInDataType, string>> ListBuiltInXsdTypesTuple() {
-            var types = builtInXsdTypes.Zip(builtInXsdTypesString, (x, y) => new Tuple<XsdBuiltInDataType, string>(x, y));
-            return types;
+            return builtInXsdTypes.Zip(builtInXsdTypesString, (x, y) => new Tuple<XsdBuiltInDataType, string>(x, y));
         }
 
         /// <summary>

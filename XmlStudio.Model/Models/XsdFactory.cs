@@ -1251,8 +1251,7 @@ namespace XmlStudio.Models
         {
             // Builds a bare element in the XML Schema namespace using the model's prefix, with no
             // attributes.
-            BigXmlNode element = model.CreateElement(model.XsPrefix, name, XsNamespaceUri);
-            return element;
+            return model.CreateElement(model.XsPrefix, name, XsNamespaceUri);
         } 
         #endregion
 

@@ -61,8 +61,7 @@ namespace XmlStudio.Models.Actions {
 		public override string ToString() {
 			Contract.Ensures(Contract.Result<string>() != null);
 
-			string result = "AddAttributeAction";
-			return result;
+			return "AddAttributeAction";
 		}
 
 		/// <summary>

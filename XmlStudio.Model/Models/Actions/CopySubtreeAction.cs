@@ -107,8 +107,7 @@ namespace XmlStudio.Models.Actions {
 		/// <param name="root">The root of the subtree which will be copied.</param>
 		/// <returns>A copy of the subtree.</returns>
 		public static BigXmlNodeInternal CopySubtree(BigXmlNodeInternal root) {
-			BigXmlNodeInternal copiedSubtree = root.DeepCopy();
-			return copiedSubtree;
+			return root.DeepCopy();
 		}
 
 		#region Fields
