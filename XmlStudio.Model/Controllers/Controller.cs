@@ -79,7 +79,9 @@ namespace XmlStudio.Controllers
         public void CancelValidateDtd()
         {
             xmlModel.CancelValidateDtd();
-        }        /// <summary>
+        }
+
+        /// <summary>
         /// Sets DOM document type to DTD or Xml Schema.
         /// </summary>
         /// <param name="rootElementName">Name of the root element node to set.</param>
@@ -182,9 +184,7 @@ namespace XmlStudio.Controllers
         /// <returns>Element of root node in BigXmlNode form.</returns>
         public BigXmlNode GetRootElement()
         {
-            BigXmlNode rootNode = this.xmlModel.GetRootElement();
-        
-            return rootNode;
+            return this.xmlModel.GetRootElement();
         }
 
         /// <summary>
@@ -633,7 +633,7 @@ namespace XmlStudio.Controllers
 
         public BigXmlNode CreateElementGroup(string id, string name, string @ref, string maxOccurs, string minOccurs, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            return xsdModel.CreateElementGroup(id, @name, @ref, maxOccurs, minOccurs, additionalAttributes, parent);
+            return xsdModel.CreateElementGroup(id, name, @ref, maxOccurs, minOccurs, additionalAttributes, parent);
         }
 
         public BigXmlNode CreateElementImport(string id, string @namespace, string schemaLocation, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
@@ -653,7 +653,7 @@ namespace XmlStudio.Controllers
 
         public BigXmlNode CreateElementKeyRef(string id, string name, string refer, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)
         {
-            return xsdModel.CreateElementKeyRef(id, name, @refer, additionalAttributes, parent);
+            return xsdModel.CreateElementKeyRef(id, name, refer, additionalAttributes, parent);
         }
 
         public BigXmlNode CreateElementList(string id, string itemType, IEnumerable<IBigXmlAttribute> additionalAttributes, XsdElement? parent)

@@ -482,12 +482,11 @@ namespace XmlStudio.Models
             if (rootNode != null)
             {
                 nodes.Add(rootNode.XmlNode, rootNode);
-                BigXmlNode root = rootNode;
-                this.OnRootElementAdded(new RootElementAddedEventArgs<BigXmlNode>(root));
+                this.OnRootElementAdded(new RootElementAddedEventArgs<BigXmlNode>(rootNode));
                 this.OnRawXmlChanged(new RawXmlChangedEventArgs());
                 TotalNodeCount = xmlDocument.Reader.TotalNodeCount;
 
-                return root;
+                return rootNode;
             }
             else
                 return null;
@@ -1380,7 +1379,7 @@ namespace XmlStudio.Models
             int totalChildCount = node.TotalChildCount;
             IEnumerable<int> parsedRange;
             if (String.IsNullOrEmpty(range))
-                parsedRange = Enumerable.Range(1, totalChildCount).Select(n => n);
+                parsedRange = Enumerable.Range(1, totalChildCount);
             else
                 parsedRange = range.ParseRange();
             if (node.OriginalAddress != null)

@@ -26,9 +26,7 @@ namespace XmlStudio.GraphSharp
 		{
 			Contract.Ensures(Contract.Result<string>() != null);
 			// string.Format never returns null, so this postcondition holds even when Id is null.
-			string res = string.Format("Id = {0}, {1} -> {2}", Id, base.Source, base.Target);
-
-			return res;
+			return string.Format("Id = {0}, {1} -> {2}", Id, base.Source, base.Target);
 		}
 
 	}
