@@ -950,7 +950,7 @@ namespace XmlStudio.Models
         }
         #endregion
 
-        #region "Memebers of IXmlModel"
+        #region "Members of IXmlModel"
 
         public void Undo()
         {
@@ -979,7 +979,7 @@ namespace XmlStudio.Models
 
         #endregion
 
-        #region "Memebers of IXmlModelWithNotifications"
+        #region "Members of IXmlModelWithNotifications"
 
         public event EventHandler<NodeExpandedEventArgs<BigXmlNode>> NodeExpanded;
 
